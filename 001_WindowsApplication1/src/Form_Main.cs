@@ -69,7 +69,9 @@ namespace FW_Update_ServicePack
             // Just all to Read Configure
             VerCtrl.ReadLegalVersion();
             ReadConfigure();
+            isTestVersion = Config.isTestVersion;
             TestComponentSetNonVisible();
+            _updateRange = Config._updateRange;
             AccordingToUpdateRangeShowArrow();
 
             ErrorProcessor.SetErrorInformation(false, "0", "Initial");
@@ -80,7 +82,6 @@ namespace FW_Update_ServicePack
 
             _motPath = Application.StartupPath + "\\" + Config._newVersion;
             ScanPortAddToolStripMenuItem();
-            _updateRange = Config._updateRange;
 
             toolStripStatusLabel_Message.Text = "Please Select Port";
         }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.IO.Ports;
 using System.Reflection;
+using TestMenuPromptUpdate;
 
 namespace FW_Update_ServicePack
 {

@@ -328,6 +328,32 @@ namespace TestMenuPromptUpdate
             }
             return byteArray;
         }
+
+        /// <summary>
+        /// 空格隔開的十六進制字串 (ByteArrayToHexStringSpace) 轉為文字
+        /// </summary>
+        public static string HexStringToASCII(string hexStringSpace)
+        {
+            StringBuilder strB = new StringBuilder();
+            foreach (string hex in hexStringSpace.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                strB.Append((char)Convert.ToByte(hex, 16));
+            }
+            return strB.ToString();
+        }
+        #endregion
+
+        #region SRecord
+        /// <summary>
+        /// 一行 S1 record: 長度, 位址, 資料, CheckSum (同 CodeplugManager.WriteToFile)
+        /// </summary>
+        public static string PackingSRecord(string hexData, int address)
+        {
+            string strLength = System.Convert.ToString(hexData.Length / 2 + 3, 16).PadLeft(2, '0');
+            string strAddress = System.Convert.ToString(address, 16).PadLeft(4, '0');
+            byte sum = CheckSum(HexStringToByteArray(strLength + strAddress + hexData));
+            return "S1" + strLength + strAddress + hexData + System.Convert.ToString(sum, 16).PadLeft(2, '0');
+        }
         #endregion
 
         #region 密碼加密

@@ -198,7 +198,7 @@ namespace TestMenuPromptUpdate
                 long NR_Val;
                 if ((IF_VCO_Reg_Ferq[0] & 0x01) == 0)//6.5khz
                 {
-                    float totalVal = ((frequency + if_vcoVal) / multiVal / desVal * 128);
+                    float totalVal = ((frequency + if_vcoVal) / multiVal / desVal * 1000 * 128);
                     NR_Val = (long)(totalVal);
 
                     NR_Val += (((long)Math.Round((bwVal / (desVal * 4f)), 0) * 256 + 0x11) * 0x1000000);

@@ -200,26 +200,6 @@ namespace TestMenuPromptUpdate
     /// 具体信息见cpsdll
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct _MDCCanStatus
-    {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 24)]
-        public _MDCCanStatusIndex[] cp_MDCCanStatusIndex;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = StructureSize.MdcCanMessageNumber)]
-        public _MDCCanMessageIndex[] cp_MDCCanMessageIndex;
-    }
-    /// <summary>
-    /// 具体信息见cpsdll
-    /// </summary>
-    [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct _MDCCanStatusIndex
-    {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)]
-        public byte[] cp_MDC_Can_Status;
-    }
-    /// <summary>
-    /// 具体信息见cpsdll
-    /// </summary>
-    [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct _Bluetooth_Setting
     {
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]

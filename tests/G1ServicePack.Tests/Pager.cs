@@ -1,0 +1,51 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace G1ServicePack.Tests
+{
+    /// <summary>
+    /// The pager stand-in (stubs/PagerStub) on one end of a socat pty pair; Port is the other end.
+    /// Its memory is dumped into Dir (eeprom.bin, flash.bin, ...) after each write.
+    /// </summary>
+    sealed class Pager : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "g1pager-" + Guid.NewGuid().ToString("N"));
+        public string Port { get { return Path.Combine(Dir, "ttyHost"); } }
+        public readonly StringWriter Log = new StringWriter();
+        readonly Process socat, stub;
+
+        public Pager(params string[] options)
+        {
+            Directory.CreateDirectory(Dir);
+            string dev = Path.Combine(Dir, "ttyPager");
+            socat = Start("socat", "pty,raw,echo=0,link=" + Port + " pty,raw,echo=0,link=" + dev);
+            while (!File.Exists(Port) || !File.Exists(dev)) { Thread.Sleep(50); }
+            if (options.Length > 0 && options[0] == "--none") { return; }
+            string exe = Path.Combine(Data.Root, "stubs", "PagerStub", "bin", "Debug", "net48", "PagerStub.exe");
+            stub = Start("mono", exe + " --port " + dev + " --dump " + Dir + " " + string.Join(" ", options));
+            Thread.Sleep(1500);
+        }
+
+        Process Start(string file, string args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true };
+            Process p = Process.Start(psi);
+            p.OutputDataReceived += (s, e) => { lock (Log) { Log.WriteLine(e.Data); } };
+            p.BeginOutputReadLine();
+            return p;
+        }
+
+        public byte[] Memory(string name) { return File.ReadAllBytes(Path.Combine(Dir, name)); }
+
+        public void Dispose()
+        {
+            foreach (Process p in new[] { stub, socat })
+            {
+                if (p != null && !p.HasExited) { p.Kill(); p.WaitForExit(); }
+            }
+            Directory.Delete(Dir, true);
+        }
+    }
+}

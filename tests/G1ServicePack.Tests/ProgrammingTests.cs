@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using FW_Update_ServicePack;
+using Xunit;
+
+namespace G1ServicePack.Tests
+{
+    /// <summary>Programming the pager as the window does: UpgradeProcedure with the real ldfs, against the stand-in.</summary>
+    public class ProgrammingTests
+    {
+        static string Run(Pager pager, string port)
+        {
+            WindowStartTests.Loaded().Dispose();
+            Form_Main.finish = false;
+            ldfs dll = new ldfs();
+            UpgradeProcedure upgrade = new UpgradeProcedure(Config._newVersion, port, Config._updateRange, ref dll, true, "");
+            if (-1 == upgrade.BeginUpgrade())
+            {
+                return ErrorProcessor.GetErrorInformation();
+            }
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!Form_Main.finish && !ErrorProcessor.HasError && sw.Elapsed.TotalMinutes < 3)
+            {
+                Thread.Sleep(200);
+            }
+            return Form_Main.finish ? "finished" : ErrorProcessor.GetErrorInformation();
+        }
+
+        static string Text(byte[] memory, int address, int length)
+        {
+            return Encoding.ASCII.GetString(memory, address, length);
+        }
+
+        [Fact]
+        public void ProgramThePager()
+        {
+            using (Pager pager = new Pager("--esn", "G1E2E00001"))
+            {
+                string cp1 = Path.Combine(Form_Main.ExePath, "G1E2E00001_AVV0346EN_1.cp");
+                string cp2 = Path.Combine(Form_Main.ExePath, "G1E2E00001_AVV0347EN_2.cp");
+                try
+                {
+                    Assert.Equal("finished", Run(pager, pager.Port));
+
+                    Assert.Equal(2048, File.ReadAllLines(cp1).Length);
+                    Assert.StartsWith("S1130000", File.ReadAllLines(cp2)[0]);
+                    byte[] eeprom = pager.Memory("eeprom.bin");
+                    Assert.Equal(0x03, eeprom[0x4020]);
+                    Assert.Equal(new byte[] { 0x5A, 0x5A, 0x5A, 0x5A }, new ArraySegment<byte>(eeprom, 0x4100, 4));
+                    Assert.Equal("AVV0347EN", Text(pager.Memory("flash.bin"), 0x080000, 9));
+                    Assert.Contains(DateTime.Now.ToString("yyyy"), File.ReadAllText(Path.Combine(pager.Dir, "rtc.txt")));
+                }
+                finally
+                {
+                    File.Delete(cp1);
+                    File.Delete(cp2);
+                }
+            }
+        }
+    }
+}
