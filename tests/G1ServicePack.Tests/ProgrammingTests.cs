@@ -11,7 +11,7 @@ namespace G1ServicePack.Tests
     /// <summary>Programming the pager as the window does: UpgradeProcedure with the real ldfs, against the stand-in.</summary>
     public class ProgrammingTests
     {
-        static string Run(Pager pager, string port)
+        static string Run(string port)
         {
             WindowStartTests.Loaded().Dispose();
             Form_Main.finish = false;
@@ -43,7 +43,7 @@ namespace G1ServicePack.Tests
                 string cp2 = Path.Combine(Form_Main.ExePath, "G1E2E00001_AVV0347EN_2.cp");
                 try
                 {
-                    Assert.Equal("finished", Run(pager, pager.Port));
+                    Assert.Equal("finished", Run(pager.Port));
 
                     Assert.Equal(2048, File.ReadAllLines(cp1).Length);
                     Assert.StartsWith("S1130000", File.ReadAllLines(cp2)[0]);
@@ -58,6 +58,35 @@ namespace G1ServicePack.Tests
                     File.Delete(cp1);
                     File.Delete(cp2);
                 }
+            }
+        }
+
+        [Fact]
+        public void PagerInBootloaderModeIsProgrammedWithoutBackup()
+        {
+            using (Pager pager = new Pager("--bootloader", "--esn", "G1E2E00002"))
+            {
+                Assert.Equal("finished", Run(pager.Port));
+
+                Assert.False(File.Exists(Path.Combine(Form_Main.ExePath, "G1E2E00002_AVV0346EN_1.cp")));
+                Assert.Equal(0xFF, pager.Memory("eeprom.bin")[0x4020]);
+                Assert.Equal("AVV0347EN", Text(pager.Memory("flash.bin"), 0x080000, 9));
+                Assert.Equal("application", File.ReadAllText(Path.Combine(pager.Dir, "mode.txt")).Trim());
+            }
+        }
+
+        [Fact]
+        public void UpdateStopsBeforeWritingOnPortAndVersionErrors()
+        {
+            Assert.StartsWith("Error 53", Run(""));
+            using (Pager pager = new Pager("--none"))
+            {
+                Assert.StartsWith("Error 52", Run(pager.Port));
+            }
+            using (Pager pager = new Pager("--g1-version", "AVV0300EN"))
+            {
+                Assert.StartsWith("Error 50", Run(pager.Port));
+                Assert.DoesNotContain("write", pager.Log.ToString());
             }
         }
     }

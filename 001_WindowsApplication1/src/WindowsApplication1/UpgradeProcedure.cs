@@ -239,6 +239,8 @@ namespace FW_Update_ServicePack
                     }
                 }//end of : if (!isInBootloader)
         
+                //update percent counts the firmware packets only
+                _ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel", "ResetUpdatePercent");
                 //check if uses mot path
                 if (!_isMotUseResource)
                 {

@@ -1031,29 +1031,15 @@ namespace SystemKernel.Pelbenor.Library.Protocol
         public bool RunPagerRead(PP_OperateCode opCode)
         {
             bool isSuccess = false;
-            isSuccess = ReadDataTransmission(opCode);
-
-            // Purpose : Backup ReadData Data
-            byte[] tmpReadData = new byte[ReadData.Length];
-            Array.Copy(ReadData, tmpReadData, tmpReadData.Length);
-            // --
+            isSuccess = BeginPP(opCode);
             if (isSuccess)
             {
-                ReadData = new byte[tmpReadData.Length]; // Purpose : Recover ReadData Data
-                Array.Copy(tmpReadData, ReadData, tmpReadData.Length);
-            }
-            else
-            {
-                ReadData = null;
-            }
+                isSuccess = ReadDataTransmission(opCode);
 
-            if (isSuccess)
-            {
-                tmpReadData = new byte[ReadData.Length]; // Purpose : Backup ReadData Data
+                // Purpose : Backup ReadData Data
+                byte[] tmpReadData = new byte[ReadData.Length];
                 Array.Copy(ReadData, tmpReadData, tmpReadData.Length);
-
-                isSuccess &= (CompleteRead(opCode));
-
+                // --
                 if (isSuccess)
                 {
                     ReadData = new byte[tmpReadData.Length]; // Purpose : Recover ReadData Data
@@ -1062,6 +1048,24 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                 else
                 {
                     ReadData = null;
+                }
+
+                if (isSuccess)
+                {
+                    tmpReadData = new byte[ReadData.Length]; // Purpose : Backup ReadData Data
+                    Array.Copy(ReadData, tmpReadData, tmpReadData.Length);
+
+                    isSuccess &= (CompleteRead(opCode));
+
+                    if (isSuccess)
+                    {
+                        ReadData = new byte[tmpReadData.Length]; // Purpose : Recover ReadData Data
+                        Array.Copy(tmpReadData, ReadData, tmpReadData.Length);
+                    }
+                    else
+                    {
+                        ReadData = null;
+                    }
                 }
             }
 

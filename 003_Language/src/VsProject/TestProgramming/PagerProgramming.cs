@@ -384,7 +384,9 @@ namespace TestMenuPromptUpdate
 
             if (returnValue == true)
             {
+                byte[] tmpReadData = ReadData; // Purpose : Backup ReadData Data (Verify overwrites it with the complete frame)
                 returnValue &= CompleteRead(opCode);
+                ReadData = tmpReadData; // Purpose : Recover ReadData Data
 
                 if (returnValue == false)
                 {

@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Text;
+using G1FwUpdate;
+using Xunit;
+
+namespace G1ServicePack.Tests
+{
+    /// <summary>G1FwUpdate.UpdateProgramKernel's calls against the pager stand-in.</summary>
+    public class FirmwareKernelTests
+    {
+        static readonly byte[] ChecksumRow = { 0x42, 0x8F, 0x6F, 0x00, 0x5F, 0xF1, 0xF8, 0x06 }; // the .mot at 0x0EFFF8
+        static readonly byte[] BootloaderStart = { 0x04, 0xFC, 0xFE, 0x00 };                    // the .mot at 0x0FB000
+
+        static byte[] Bytes(byte[] memory, int address, int length)
+        {
+            return new ArraySegment<byte>(memory, address, length).ToArray();
+        }
+
+        static int Count(Pager pager, string line)
+        {
+            return pager.Log.ToString().Split('\n').Count(l => l.Contains(line));
+        }
+
+        [Fact]
+        public void UpdateFirmwareWritesTheMotIntoFlash()
+        {
+            UpdateProgramKernel kernel = new UpdateProgramKernel();
+            Assert.Equal(typeof(UpdateProgramKernel).Assembly.GetName().Version.ToString(), kernel.GetDLLVersion());
+            using (Pager pager = new Pager())
+            {
+                // by port name and file: the main program only
+                kernel.ResetUpdatePercent();
+                Assert.Equal(0, kernel.UpdateFirmware(pager.Port, Data.Mot));
+                Assert.Equal(100, kernel.GetUpdatePercent());
+                Assert.True(kernel.isUpdateOverBootloader());
+                byte[] flash = pager.Memory("flash.bin");
+                Assert.Equal("AVV0347EN", Encoding.ASCII.GetString(flash, 0x080000, 9));
+                Assert.Equal(ChecksumRow, Bytes(flash, 0x0EFFF8, 8));
+                Assert.Equal(0xFF, flash[0x0FB000]);
+
+                // by SerialPort, type G1_All: the bootloader block too
+                SerialPort sp = new SerialPort(pager.Port, 115200);
+                kernel.ResetUpdatePercent();
+                Assert.Equal(0, kernel.UpdateFirmware(ref sp, (int)UpdateProgramKernel.Type.G1_All, Data.Mot, "User Mode"));
+                Assert.Equal(100, kernel.GetUpdatePercent());
+                Assert.True(kernel.isUpdateOverBootloader());
+                Assert.False(sp.IsOpen);
+                flash = pager.Memory("flash.bin");
+                Assert.Equal(BootloaderStart, Bytes(flash, 0x0FB000, 4));
+                Assert.Equal(ChecksumRow, Bytes(flash, 0x0EFFF8, 8));
+
+                // by port name and stream
+                using (Stream mot = File.OpenRead(Data.Mot))
+                {
+                    Assert.Equal(0, kernel.UpdateFirmware(pager.Port, mot, (int)UpdateProgramKernel.Type.G1_MainProgram));
+                }
+                Assert.Equal(3, Count(pager, "reset to application"));
+                Assert.Equal(3, Count(pager, "write flash 0x080000"));
+                Assert.Equal(1, Count(pager, "write flash 0x0FB000"));
+            }
+        }
+
+        [Fact]
+        public void EepromIsWrittenAndReadByAddress()
+        {
+            UpdateProgramKernel kernel = new UpdateProgramKernel();
+            byte[] data = Enumerable.Range(0, 0x90).Select(i => (byte)i).ToArray(); // two packets
+            using (Pager pager = new Pager("--esn", "G1KERNEL01"))
+            {
+                Assert.Equal(0, kernel.WriteEEPROM(pager.Port, data, "4100", "000090"));
+                StandIn.AssertDumped(pager, "eeprom.bin", data, 0x4100);
+
+                Assert.Equal(0, kernel.ReadEEPROM(pager.Port, "4100", "90"));
+                Assert.Equal(data, kernel.GetEEPROMData());
+
+                byte[] esn = kernel.ReadThenReturnEEPROM(pager.Port, "3FD2", "0A");
+                Assert.Equal("G1KERNEL01", Encoding.ASCII.GetString(esn));
+            }
+        }
+
+        [Fact]
+        public void FlashSectorIsRead()
+        {
+            UpdateProgramKernel kernel = new UpdateProgramKernel();
+            using (Pager pager = new Pager())
+            {
+                Assert.Equal(0, kernel.UpdateFirmware(pager.Port, Data.Mot));
+                // sector 2 = 0x080000..0x0BFFFF (a whole sector: about 80 s on the pty)
+                Assert.Equal(0, kernel.ReadFLASH(pager.Port, 2));
+                byte[] sector = kernel.GetFLASHData();
+                Assert.Equal(Bytes(pager.Memory("flash.bin"), 0x080000, 0x40000), sector);
+                Assert.Equal("AVV0347EN", Encoding.ASCII.GetString(sector, 0, 9));
+            }
+        }
+
+        [Fact]
+        public void VersionsAreRead()
+        {
+            UpdateProgramKernel kernel = new UpdateProgramKernel();
+            using (Pager pager = new Pager("--g1-version", "AVV0346EN", "--bootloader-version", "BLV0102A00",
+                "--g1-checksum", "11223344", "--bootloader-checksum", "55667788", "--bt-version", "BT09.08.07", "--gsm-version", "GSM_V9.9"))
+            {
+                SerialPort sp = new SerialPort(pager.Port, 115200);
+                Assert.Equal("G1 Ver.: AVV0346EN BLD Ver.: BLV0102A00 G1 Checksum: 11223344 BLD Checksum: 55667788",
+                    kernel.GetG1AndBootloader_VersionAndChecksum(ref sp));
+                Assert.Equal("BT Ver.: BT09.08.07", kernel.GetG1BTVersion(ref sp));
+                Assert.Equal("GSM Ver.: GSM_V9.9", kernel.GetG1GSM_Version(ref sp));
+                Assert.False(sp.IsOpen);
+            }
+        }
+
+        [Fact]
+        public void SwitchBootloaderByOpCodeAndByCpsBit()
+        {
+            UpdateProgramKernel kernel = new UpdateProgramKernel();
+            foreach (bool byOpCode in new[] { true, false })
+            {
+                using (Pager pager = new Pager("--bootloader-version", "BLV0200B00", "--bootloader-checksum", "CAFEF00D"))
+                {
+                    SerialPort sp = new SerialPort(pager.Port, 115200);
+                    Assert.Equal(1, kernel.SwitchBootloader(ref sp, byOpCode));
+                    Assert.Contains(byOpCode ? "\nswitch to bootloader" : "CPS switch bit: switch to bootloader", pager.Log.ToString());
+                    // only a pager in bootloader mode answers this
+                    Assert.Equal(" Bootloader Version: BLV0200B00 Bootloader Checksum: CAFEF00D", kernel.GetBootloaderVersion(ref sp));
+                }
+            }
+        }
+
+        [Fact]
+        public void ErrorsAreReported()
+        {
+            UpdateProgramKernel kernel = new UpdateProgramKernel();
+            string noPort = Path.Combine(Path.GetTempPath(), "no-such-tty");
+            string badMot = Path.GetTempFileName();
+            try
+            {
+                // stored step16 checksum changed: the MotParser's code, before any port is touched
+                File.WriteAllText(badMot, File.ReadAllText(Data.Mot).Replace("428F6F00", "428F6F01"));
+                Assert.Equal(31, kernel.UpdateFirmware(noPort, badMot));
+                Assert.Equal(31, kernel.GetErrorcode());
+            }
+            finally
+            {
+                File.Delete(badMot);
+            }
+
+            // a port that cannot be opened
+            Assert.Equal(27, kernel.UpdateFirmware(noPort, Data.Mot));
+            Assert.Equal("Serial Port Fail", kernel.GetErrorMessage());
+
+            // a pager that does not answer
+            using (Pager pager = new Pager("--none"))
+            {
+                SerialPort sp = new SerialPort(pager.Port, 115200);
+                Assert.Equal("Error Error", kernel.GetG1AndBootloader_VersionAndChecksum(ref sp));
+                // (it returns the kernel's last error code, here the 27 above)
+                Assert.NotEqual(0, kernel.WriteEEPROM(pager.Port, new byte[] { 1, 2, 3 }, "4100", "3"));
+            }
+        }
+    }
+}

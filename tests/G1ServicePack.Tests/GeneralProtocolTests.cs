@@ -1,0 +1,33 @@
+using System.Linq;
+using SystemKernel.Pelbenor.Library.Protocol;
+using Xunit;
+
+namespace G1ServicePack.Tests
+{
+    public class GeneralProtocolTests
+    {
+        [Fact]
+        public void WholeAreaIsWrittenThenReadBack()
+        {
+            GeneralProtocol protocol = GeneralProtocol.GetInstance();
+            byte[] data = Enumerable.Range(0, 200).Select(i => (byte)(255 - i)).ToArray();
+            using (Pager pager = new Pager())
+            {
+                protocol.SerialDevice.PortName = pager.Port;
+                protocol.SerialDevice.Open();
+                try
+                {
+                    Assert.True(protocol.EnterPagerWrite(PagerProgram.PP_OperateCode.WriteMenuPromptFlash, data));
+                    StandIn.AssertDumped(pager, "area-010003.bin", data);
+
+                    Assert.Equal(data, protocol.EnterPagerRead(PagerProgram.PP_OperateCode.ReadMenuPromptTableFlash));
+                    Assert.Contains("read menu prompt table 0x0000 200 bytes", pager.Log.ToString());
+                }
+                finally
+                {
+                    protocol.SerialDevice.Close();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using G1MenuPromptUpdate;
+using Xunit;
+
+namespace G1ServicePack.Tests
+{
+    /// <summary>G1MenuPromptUpdate's writes of .mp files (S2 records of 16 bytes) against the pager stand-in.</summary>
+    public class MenuPromptTests
+    {
+        static readonly string MenuPrompt = Path.Combine(Data.Resources, "G1_MenuPrompt.mp");
+        static readonly string PromptTable = Path.Combine(Data.Resources, "G1_PromptTable.mp");
+        static readonly string PromptData = Path.Combine(Data.Resources, "G1_PromptData.mp");
+
+        /// <summary>The data bytes of an .mp file, from its lines.</summary>
+        static byte[] Records(string path)
+        {
+            return File.ReadAllLines(path)
+                .SelectMany(l => Enumerable.Range(0, 16).Select(i => Convert.ToByte(l.Substring(10 + i * 2, 2), 16)))
+                .ToArray();
+        }
+
+        [Fact]
+        public void MenuPromptIsWritten()
+        {
+            UpdateMenuPrompt update = new UpdateMenuPrompt();
+            using (Pager pager = new Pager())
+            {
+                Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, MenuPrompt));
+                StandIn.AssertDumped(pager, "area-010003.bin", Records(MenuPrompt));
+
+                using (Stream stream = File.OpenRead(PromptTable))
+                {
+                    Assert.True(update.UpdateMenuPromptByStream(pager.Port, stream));
+                }
+                StandIn.AssertDumped(pager, "area-010003.bin", Records(PromptTable));
+            }
+        }
+
+        [Fact]
+        public void PromptTableAndDataAreWritten()
+        {
+            UpdatePrompt update = new UpdatePrompt();
+            using (Pager pager = new Pager())
+            {
+                // the file form writes it as a music alert (01 00 15)
+                Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, PromptTable));
+                StandIn.AssertDumped(pager, "area-010015.bin", Records(PromptTable));
+
+                using (Stream stream = File.OpenRead(PromptTable))
+                {
+                    Assert.True(update.UpdatePromptTableByStream(pager.Port, stream));
+                }
+                StandIn.AssertDumped(pager, "area-010019.bin", Records(PromptTable));
+
+                using (Stream stream = File.OpenRead(PromptData))
+                {
+                    Assert.True(update.UpdatePromptDataByStream(pager.Port, stream));
+                }
+                StandIn.AssertDumped(pager, "area-01001A.bin", Records(PromptData));
+            }
+        }
+
+        [Fact]
+        public void MusicAlertIsWritten()
+        {
+            UpdateMusicAlert update = new UpdateMusicAlert();
+            using (Pager pager = new Pager())
+            {
+                Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, PromptData));
+                StandIn.AssertDumped(pager, "area-010015.bin", Records(PromptData));
+
+                using (Stream stream = File.OpenRead(PromptTable))
+                {
+                    Assert.True(update.UpdateMusicAlertByStream(pager.Port, stream));
+                }
+                StandIn.AssertDumped(pager, "area-010015.bin", Records(PromptTable));
+            }
+        }
+
+        [Fact]
+        public void VoicePromptIsWritten()
+        {
+            UpdateVoicePrompt update = new UpdateVoicePrompt();
+            using (Pager pager = new Pager())
+            {
+                using (Stream stream = File.OpenRead(PromptData))
+                {
+                    Assert.True(update.UpdateVoicePromptByStream(pager.Port, stream));
+                }
+                StandIn.AssertDumped(pager, "area-01000B.bin", Records(PromptData));
+            }
+        }
+
+        [Fact]
+        public void ErrorsAreReported()
+        {
+            string noPort = Path.Combine(Path.GetTempPath(), "no-such-tty");
+
+            // a port that cannot be opened
+            UpdateMenuPrompt menu = new UpdateMenuPrompt();
+            Assert.False(menu.OpenCpUpdateMenuPrompt(noPort, MenuPrompt));
+            Assert.Equal(103, menu.GetErrorcode());
+            Assert.Equal("Open COM failed", menu.GetErrorMessage());
+
+            // an empty prompt file: refused before the port is opened
+            UpdatePrompt prompt = new UpdatePrompt();
+            Assert.False(prompt.UpdatePromptTableByStream(noPort, new MemoryStream()));
+            Assert.Equal(102, prompt.GetErrorcode());
+        }
+    }
+
+    /// <summary>What the stand-in dumped.</summary>
+    static class StandIn
+    {
+        /// <summary>
+        /// Asserts that the dump file shows the expected bytes (the whole file, or those at address), waiting up to 5 s:
+        /// the stand-in dumps after it acks the last packet, and a write that ends without a reply returns before that.
+        /// </summary>
+        internal static void AssertDumped(Pager pager, string name, byte[] expected, int address = -1)
+        {
+            byte[] found = null;
+            for (int i = 0; i < 50 && (found == null || !found.SequenceEqual(expected)); i++)
+            {
+                Thread.Sleep(i == 0 ? 0 : 100);
+                try
+                {
+                    byte[] all = pager.Memory(name);
+                    found = address < 0 ? all : all.Skip(address).Take(expected.Length).ToArray();
+                }
+                catch (IOException)
+                {
+                }
+            }
+            Assert.Equal(expected, found);
+        }
+    }
+}
