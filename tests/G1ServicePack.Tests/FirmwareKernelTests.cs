@@ -71,7 +71,7 @@ namespace G1ServicePack.Tests
             using (Pager pager = new Pager("--esn", "G1KERNEL01"))
             {
                 Assert.Equal(0, kernel.WriteEEPROM(pager.Port, data, "4100", "000090"));
-                StandIn.AssertDumped(pager, "eeprom.bin", data, 0x4100);
+                pager.AssertDumped("eeprom.bin", data, 0x4100);
 
                 Assert.Equal(0, kernel.ReadEEPROM(pager.Port, "4100", "90"));
                 Assert.Equal(data, kernel.GetEEPROMData());

@@ -18,7 +18,7 @@ namespace G1ServicePack.Tests
                 try
                 {
                     Assert.True(protocol.EnterPagerWrite(PagerProgram.PP_OperateCode.WriteMenuPromptFlash, data));
-                    StandIn.AssertDumped(pager, "area-010003.bin", data);
+                    pager.AssertDumped("area-010003.bin", data);
 
                     Assert.Equal(data, protocol.EnterPagerRead(PagerProgram.PP_OperateCode.ReadMenuPromptTableFlash));
                     Assert.Contains("read menu prompt table 0x0000 200 bytes", pager.Log.ToString());

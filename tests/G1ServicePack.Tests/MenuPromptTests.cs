@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using G1MenuPromptUpdate;
 using Xunit;
 
@@ -29,13 +28,13 @@ namespace G1ServicePack.Tests
             using (Pager pager = new Pager())
             {
                 Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, MenuPrompt));
-                StandIn.AssertDumped(pager, "area-010003.bin", Records(MenuPrompt));
+                pager.AssertDumped("area-010003.bin", Records(MenuPrompt));
 
                 using (Stream stream = File.OpenRead(PromptTable))
                 {
                     Assert.True(update.UpdateMenuPromptByStream(pager.Port, stream));
                 }
-                StandIn.AssertDumped(pager, "area-010003.bin", Records(PromptTable));
+                pager.AssertDumped("area-010003.bin", Records(PromptTable));
             }
         }
 
@@ -47,19 +46,19 @@ namespace G1ServicePack.Tests
             {
                 // the file form writes it as a music alert (01 00 15)
                 Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, PromptTable));
-                StandIn.AssertDumped(pager, "area-010015.bin", Records(PromptTable));
+                pager.AssertDumped("area-010015.bin", Records(PromptTable));
 
                 using (Stream stream = File.OpenRead(PromptTable))
                 {
                     Assert.True(update.UpdatePromptTableByStream(pager.Port, stream));
                 }
-                StandIn.AssertDumped(pager, "area-010019.bin", Records(PromptTable));
+                pager.AssertDumped("area-010019.bin", Records(PromptTable));
 
                 using (Stream stream = File.OpenRead(PromptData))
                 {
                     Assert.True(update.UpdatePromptDataByStream(pager.Port, stream));
                 }
-                StandIn.AssertDumped(pager, "area-01001A.bin", Records(PromptData));
+                pager.AssertDumped("area-01001A.bin", Records(PromptData));
             }
         }
 
@@ -70,13 +69,13 @@ namespace G1ServicePack.Tests
             using (Pager pager = new Pager())
             {
                 Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, PromptData));
-                StandIn.AssertDumped(pager, "area-010015.bin", Records(PromptData));
+                pager.AssertDumped("area-010015.bin", Records(PromptData));
 
                 using (Stream stream = File.OpenRead(PromptTable))
                 {
                     Assert.True(update.UpdateMusicAlertByStream(pager.Port, stream));
                 }
-                StandIn.AssertDumped(pager, "area-010015.bin", Records(PromptTable));
+                pager.AssertDumped("area-010015.bin", Records(PromptTable));
             }
         }
 
@@ -90,7 +89,7 @@ namespace G1ServicePack.Tests
                 {
                     Assert.True(update.UpdateVoicePromptByStream(pager.Port, stream));
                 }
-                StandIn.AssertDumped(pager, "area-01000B.bin", Records(PromptData));
+                pager.AssertDumped("area-01000B.bin", Records(PromptData));
             }
         }
 
@@ -109,32 +108,6 @@ namespace G1ServicePack.Tests
             UpdatePrompt prompt = new UpdatePrompt();
             Assert.False(prompt.UpdatePromptTableByStream(noPort, new MemoryStream()));
             Assert.Equal(102, prompt.GetErrorcode());
-        }
-    }
-
-    /// <summary>What the stand-in dumped.</summary>
-    static class StandIn
-    {
-        /// <summary>
-        /// Asserts that the dump file shows the expected bytes (the whole file, or those at address), waiting up to 5 s:
-        /// the stand-in dumps after it acks the last packet, and a write that ends without a reply returns before that.
-        /// </summary>
-        internal static void AssertDumped(Pager pager, string name, byte[] expected, int address = -1)
-        {
-            byte[] found = null;
-            for (int i = 0; i < 50 && (found == null || !found.SequenceEqual(expected)); i++)
-            {
-                Thread.Sleep(i == 0 ? 0 : 100);
-                try
-                {
-                    byte[] all = pager.Memory(name);
-                    found = address < 0 ? all : all.Skip(address).Take(expected.Length).ToArray();
-                }
-                catch (IOException)
-                {
-                }
-            }
-            Assert.Equal(expected, found);
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using Xunit;
 
 namespace G1ServicePack.Tests
 {
@@ -38,6 +40,28 @@ namespace G1ServicePack.Tests
         }
 
         public byte[] Memory(string name) { return File.ReadAllBytes(Path.Combine(Dir, name)); }
+
+        /// <summary>
+        /// Asserts that the dump file shows the expected bytes (the whole file, or those at address), waiting up to 5 s:
+        /// the stand-in dumps after it acks the last packet, and a write that ends without a reply returns before that.
+        /// </summary>
+        public void AssertDumped(string name, byte[] expected, int address = -1)
+        {
+            byte[] found = null;
+            for (int i = 0; i < 50 && (found == null || !found.SequenceEqual(expected)); i++)
+            {
+                Thread.Sleep(i == 0 ? 0 : 100);
+                try
+                {
+                    byte[] all = Memory(name);
+                    found = address < 0 ? all : all.Skip(address).Take(expected.Length).ToArray();
+                }
+                catch (IOException)
+                {
+                }
+            }
+            Assert.Equal(expected, found);
+        }
 
         public void Dispose()
         {
