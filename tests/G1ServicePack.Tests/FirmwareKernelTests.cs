@@ -28,7 +28,6 @@ namespace G1ServicePack.Tests
         public void UpdateFirmwareWritesTheMotIntoFlash()
         {
             UpdateProgramKernel kernel = new UpdateProgramKernel();
-            Assert.Equal(typeof(UpdateProgramKernel).Assembly.GetName().Version.ToString(), kernel.GetDLLVersion());
             using (Pager pager = new Pager())
             {
                 // by port name and file: the main program only

@@ -11,12 +11,13 @@ namespace G1ServicePack.Tests
     /// <summary>Programming the pager as the window does: UpgradeProcedure with the real ldfs, against the stand-in.</summary>
     public class ProgrammingTests
     {
-        static string Run(string port)
+        /// <summary>Range and path as the window hands them on after OpenMot and the range buttons; by default, the configuration's range and the embedded .mot.</summary>
+        static string Run(string port, int? range = null, string motPath = "")
         {
             WindowStartTests.Loaded().Dispose();
             Form_Main.finish = false;
             ldfs dll = new ldfs();
-            UpgradeProcedure upgrade = new UpgradeProcedure(Config._newVersion, port, Config._updateRange, ref dll, true, "");
+            UpgradeProcedure upgrade = new UpgradeProcedure(Config._newVersion, port, range ?? Config._updateRange, ref dll, motPath == "", motPath);
             if (-1 == upgrade.BeginUpgrade())
             {
                 return ErrorProcessor.GetErrorInformation();
@@ -72,6 +73,29 @@ namespace G1ServicePack.Tests
                 Assert.Equal(0xFF, pager.Memory("eeprom.bin")[0x4020]);
                 Assert.Equal("AVV0347EN", Text(pager.Memory("flash.bin"), 0x080000, 9));
                 Assert.Equal("application", File.ReadAllText(Path.Combine(pager.Dir, "mode.txt")).Trim());
+            }
+        }
+
+        [Fact]
+        public void ChosenMotFileIsWrittenWithTheBootloaderOnlyForRangeAll()
+        {
+            foreach (Form_Main.UpdateRange range in new[] { Form_Main.UpdateRange.MainProgram, Form_Main.UpdateRange.All })
+            {
+                using (Pager pager = new Pager("--esn", "G1E2E00003"))
+                {
+                    try
+                    {
+                        Assert.Equal("finished", Run(pager.Port, (int)range, Data.Mot));
+
+                        byte[] flash = pager.Memory("flash.bin");
+                        Assert.Equal("AVV0347EN", Text(flash, 0x080000, 9));
+                        Assert.Equal(range == Form_Main.UpdateRange.All ? 0x04 : 0xFF, flash[0x0FB000]); // the .mot's bootloader block starts 04 FC FE 00
+                    }
+                    finally
+                    {
+                        Array.ForEach(Directory.GetFiles(Form_Main.ExePath, "G1E2E00003_*.cp"), File.Delete);
+                    }
+                }
             }
         }
 

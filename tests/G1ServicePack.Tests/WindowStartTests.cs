@@ -1,4 +1,7 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -19,6 +22,36 @@ namespace G1ServicePack.Tests
                 Assert.StartsWith("RVV0104EN~RVV0113EN", form.Controls.Find("textBox_OldVersion", true)[0].Text);
                 StatusStrip status = (StatusStrip)form.Controls.Find("statusStrip_Main", true)[0];
                 Assert.Equal("Please Select Port", status.Items[0].Text);
+            }
+        }
+
+        [Fact]
+        public void SettingListsThePortsAndTheChosenOneEnablesProgram()
+        {
+            using (Pager pager = new Pager("--none"))
+            using (Form_Main form = Loaded())
+            {
+                // a system port name for the stand-in, as stubs/pager.sh gives it
+                string port = "/dev/ttyUSB" + Enumerable.Range(0, 99).First(n => !File.Exists("/dev/ttyUSB" + n));
+                Process.Start("ln", "-s " + pager.Port + " " + port).WaitForExit();
+                try
+                {
+                    typeof(Form_Main).GetMethod("settingToolStripMenuItem_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(form, new object[] { form, null });
+                    ToolStripMenuItem setting = (ToolStripMenuItem)((MenuStrip)form.Controls.Find("menuStrip_MainWindow", true)[0]).Items[0];
+                    Assert.Equal(SerialPort.GetPortNames(), setting.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+
+                    Button program = (Button)form.Controls.Find("button_UpdateStart", true)[0];
+                    Assert.False(program.Enabled);
+                    setting.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == port).PerformClick();
+                    Assert.Equal(port, form.COMPort);
+                    Assert.Equal("Now is " + port, ((StatusStrip)form.Controls.Find("statusStrip_Main", true)[0]).Items[0].Text);
+                    Assert.True(program.Enabled);
+                }
+                finally
+                {
+                    File.Delete(port);
+                }
             }
         }
 
