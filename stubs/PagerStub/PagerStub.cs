@@ -26,6 +26,7 @@ namespace PagerStub
         SerialPort sp;
         volatile bool stop;
         bool trace;
+        string fault = ""; // a failing pager, for the host's error paths: silent-reads, bad-read-crc, refuse-writes
 
         // Read session
         int rdCode = -1, rdCounter, rdLastSeq = -1;
@@ -60,6 +61,7 @@ namespace PagerStub
                         case "--bootloader": p.boot = true; break;
                         case "--dump": p.dumpDir = v; i++; break;
                         case "--trace": p.trace = true; break;
+                        case "--fault": p.fault = v; i++; break;
                         default: throw new ArgumentException("unknown option " + a);
                     }
                 }
@@ -70,6 +72,7 @@ namespace PagerStub
                 Console.Error.WriteLine(e.Message + "\nusage: PagerStub.exe --port DEVICE [--bootloader] [--dump DIR] [--trace]\n" +
                     "  [--g1-version 9CHARS] [--g1-checksum HEX8] [--bootloader-version 10CHARS]\n" +
                     "  [--bootloader-checksum HEX8] [--esn ASCII] [--bt-version 10CHARS] [--gsm-version ASCII]\n" +
+                    "  [--fault silent-reads|bad-read-crc|refuse-writes]\n" +
                     "checksums are the 4 bytes in the order they are sent (as the host prints them)");
                 return 2;
             }
@@ -297,6 +300,7 @@ namespace PagerStub
                     return;
             }
 
+            if (status == 0x40 && n == 0 && code == rdCode && fault == "silent-reads") { Log("fault: read chunk not answered"); return; }
             if (status == 0x40 && n == 0 && code == rdCode) { ReadChunk(seq); return; }
             if (status == 0x10 && n == 10 && !boot && ReadName(code) != null) { BeginRead(code, seq, body); return; }
             if (status == 0x10 && n == 14 && WriteName(code) != null && boot == IsFirmware(code)) { BeginWrite(code, seq, body); return; }
@@ -372,7 +376,9 @@ namespace PagerStub
             }
             rdCode = code; rdLastSeq = -1; rdLastFinal = false;
             int l = rdData.Length;
-            Reply(code, seq, 0x20, new byte[] { (byte)(rdCounter >> 8), (byte)rdCounter, 0, (byte)(l >> 24), (byte)(l >> 16), (byte)(l >> 8), (byte)l });
+            byte[] begun = Frame(code, seq, 0x20, new byte[] { (byte)(rdCounter >> 8), (byte)rdCounter, 0, (byte)(l >> 24), (byte)(l >> 16), (byte)(l >> 8), (byte)l });
+            if (fault == "bad-read-crc") begun[begun.Length - 1] ^= 0xFF;
+            Send(begun);
             Log(string.Format(code == 0x01000F ? "read {0} 0x{1:X6} {2} bytes" : "read {0} 0x{1:X4} {2} bytes", ReadName(code), start, l));
         }
 
@@ -397,6 +403,7 @@ namespace PagerStub
         // Begin write, body: counter(2) 00 00 start(3) length(3) total(4)
         void BeginWrite(int code, int seq, byte[] body)
         {
+            if (fault == "refuse-writes") { Log("fault: write refused"); return; }
             wrCode = code;
             wrCounter = Be(body, 0, 2);
             wrStart = Be(body, 4, 3);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using TestMenuPromptUpdate;
@@ -13,6 +14,8 @@ namespace G1ServicePack.Tests
         static readonly int Info = Off(typeof(_Codeplug), "cP_PagerInformation");
         static readonly int Genral = Off(typeof(_Codeplug), "cP_Genral");
         static readonly int Pll = Off(typeof(_Codeplug), "cP_ProductiveParameter") + Off(typeof(_structProductiveParameter), "CP_PLL_NR");
+        static readonly int Tone = Off(typeof(_Codeplug), "cP_Signaling");
+        static readonly int Msk = Tone + Off(typeof(_Signaling), "cp_Signaling_Type2");
 
         static int Channel(int group, int channel)
         {
@@ -37,6 +40,12 @@ namespace G1ServicePack.Tests
             {
                 image[Genral + Off(typeof(_structGenral), "bzArrayPettem") + i] = (byte)(i + 1);  // alert pattern 0
             }
+            // signaling table 1 is 5-tone, its ID 0 in use (A0, swapped "0A"), ID 1 not (7 bytes an ID)
+            Put(image, Tone + Off(typeof(_struct_Signaling_Type1), "cp_Tone_Type"), 0x20);
+            Put(image, Tone + Off(typeof(_struct_Signaling_Type1), "cp_Tone_ID_Table") + 3, 0xA0);
+            // MSK table 1: ID 0 in use, ID 1 not (its 2nd byte FF; 5 bytes an ID)
+            Put(image, Msk + Off(typeof(_struct_Signaling_Type2), "cp_MSK_Type"), 0x01);
+            Put(image, Msk + Off(typeof(_struct_Signaling_Type2), "cp_MSK_ID_Setting"), 0x00, 0x12, 0, 0, 0, 0x00, 0xFF);
             return image;
         }
 
@@ -61,6 +70,8 @@ namespace G1ServicePack.Tests
             Assert.Equal(0, GlobalValue.ChanelCheck[1 * 8 + 3]);
             Assert.Equal(24, GlobalValue.MDCCanStatus.Length);
             Assert.Equal(97, GlobalValue.SourcePrompt.Length);
+            Assert.Equal(new[] { 1, 0 }, GlobalValue.FiveToneID[0].Take(2));
+            Assert.Equal(new[] { 1, 0 }, GlobalValue.MSKToneID[0].Take(2));
 
             // the codeplug's alert patterns follow the 4 standard ones
             Assert.True(gs.SetAlertPattem());

@@ -63,6 +63,34 @@ namespace G1ServicePack.Tests
         }
 
         [Fact]
+        public void MotWithoutBootloaderWritesTheMainProgramOnly()
+        {
+            string mainOnly = Path.GetTempFileName();
+            try
+            {
+                // the embedded .mot less its bootloader lines (0x0FB000, 0x0FFFF0): the file ends at 0x0F0000
+                File.WriteAllLines(mainOnly, File.ReadAllLines(Data.Mot).Where(l => !l.StartsWith("S2140F")));
+
+                // the flash after the file is padded with FF: no block at or above the bootloader
+                MotParser parser = new MotParser();
+                Assert.Equal(1, parser.ParseMot(mainOnly));
+                Assert.All(parser.FirstPackIndex.Cast<int>(), row => Assert.True(row * 128 + 0x080000 < 0x0F0000));
+
+                using (Pager pager = new Pager())
+                {
+                    Assert.Equal(0, new UpdateProgramKernel().UpdateFirmware(pager.Port, mainOnly));
+                    byte[] flash = pager.Memory("flash.bin");
+                    Assert.Equal(ChecksumRow, Bytes(flash, 0x0EFFF8, 8));
+                    Assert.Equal(0xFF, flash[0x0FB000]);
+                }
+            }
+            finally
+            {
+                File.Delete(mainOnly);
+            }
+        }
+
+        [Fact]
         public void EepromIsWrittenAndReadByAddress()
         {
             UpdateProgramKernel kernel = new UpdateProgramKernel();
@@ -150,13 +178,30 @@ namespace G1ServicePack.Tests
             Assert.Equal(27, kernel.UpdateFirmware(noPort, Data.Mot));
             Assert.Equal("Serial Port Fail", kernel.GetErrorMessage());
 
+            // a type that the kernel declares but does not write (5, Dev_Bootloader)
+            using (Pager pager = new Pager())
+            {
+                Assert.Equal(26, kernel.UpdateFirmware(pager.Port, Data.Mot, (int)UpdateProgramKernel.Type.Dev_Bootloader));
+            }
+
+            // a pager that answers the begin of a read and none of its packets: the time-out (22)
+            using (Pager pager = new Pager("--fault", "silent-reads"))
+            {
+                Assert.Equal(22, kernel.ReadEEPROM(pager.Port, "4100", "90"));
+            }
+
+            // a pager whose reply to the begin of a read has a wrong CRC
+            using (Pager pager = new Pager("--fault", "bad-read-crc"))
+            {
+                Assert.Null(kernel.ReadThenReturnEEPROM(pager.Port, "3FD2", "0A"));
+            }
+
             // a pager that does not answer
             using (Pager pager = new Pager("--none"))
             {
                 SerialPort sp = new SerialPort(pager.Port, 115200);
                 Assert.Equal("Error Error", kernel.GetG1AndBootloader_VersionAndChecksum(ref sp));
-                // (it returns the kernel's last error code, here the 27 above)
-                Assert.NotEqual(0, kernel.WriteEEPROM(pager.Port, new byte[] { 1, 2, 3 }, "4100", "3"));
+                Assert.Equal(22, kernel.WriteEEPROM(pager.Port, new byte[] { 1, 2, 3 }, "4100", "3"));
             }
         }
     }

@@ -29,5 +29,28 @@ namespace G1ServicePack.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ReadFromAFailingPagerGivesNull()
+        {
+            GeneralProtocol protocol = GeneralProtocol.GetInstance();
+            // the packets not answered, or the begin's reply with a wrong CRC
+            foreach (string fault in new[] { "silent-reads", "bad-read-crc" })
+            {
+                using (Pager pager = new Pager("--fault", fault))
+                {
+                    protocol.SerialDevice.PortName = pager.Port;
+                    protocol.SerialDevice.Open();
+                    try
+                    {
+                        Assert.Null(protocol.EnterPagerRead(PagerProgram.PP_OperateCode.ReadMenuPromptTableFlash));
+                    }
+                    finally
+                    {
+                        protocol.SerialDevice.Close();
+                    }
+                }
+            }
+        }
     }
 }

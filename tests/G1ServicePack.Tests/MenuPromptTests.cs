@@ -44,9 +44,9 @@ namespace G1ServicePack.Tests
             UpdatePrompt update = new UpdatePrompt();
             using (Pager pager = new Pager())
             {
-                // the file form writes it as a music alert (01 00 15)
+                // the file form writes it as a menu prompt (01 00 03)
                 Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, PromptTable));
-                pager.AssertDumped("area-010015.bin", Records(PromptTable));
+                pager.AssertDumped("area-010003.bin", Records(PromptTable));
 
                 using (Stream stream = File.OpenRead(PromptTable))
                 {
@@ -108,6 +108,24 @@ namespace G1ServicePack.Tests
             UpdatePrompt prompt = new UpdatePrompt();
             Assert.False(prompt.UpdatePromptTableByStream(noPort, new MemoryStream()));
             Assert.Equal(102, prompt.GetErrorcode());
+
+            // a pager that does not take the write
+            using (Pager pager = new Pager("--fault", "refuse-writes"))
+            {
+                Assert.False(menu.OpenCpUpdateMenuPrompt(pager.Port, MenuPrompt));
+                Assert.Equal(104, menu.GetErrorcode());
+                Assert.False(menu.UpdateMenuPromptByStream(pager.Port, new MemoryStream(File.ReadAllBytes(MenuPrompt))));
+                Assert.False(prompt.OpenCpUpdateMenuPrompt(pager.Port, PromptTable));
+                Assert.False(prompt.UpdatePromptTableByStream(pager.Port, new MemoryStream(File.ReadAllBytes(PromptTable))));
+                Assert.Equal(104, prompt.GetErrorcode());
+                UpdateMusicAlert music = new UpdateMusicAlert();
+                Assert.False(music.OpenCpUpdateMenuPrompt(pager.Port, PromptData));
+                Assert.False(music.UpdateMusicAlertByStream(pager.Port, new MemoryStream(File.ReadAllBytes(PromptData))));
+                Assert.Equal(104, music.GetErrorcode());
+                UpdateVoicePrompt voice = new UpdateVoicePrompt();
+                Assert.False(voice.UpdateVoicePromptByStream(pager.Port, new MemoryStream(File.ReadAllBytes(PromptData))));
+                Assert.Equal(104, voice.GetErrorcode());
+            }
         }
     }
 }

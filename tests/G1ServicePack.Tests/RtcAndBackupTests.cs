@@ -39,6 +39,25 @@ namespace G1ServicePack.Tests
         }
 
         [Fact]
+        public void FailingPagerIsReported()
+        {
+            using (Pager pager = new Pager("--fault", "refuse-writes"))
+            {
+                UpdatePagerRTC rtc = new UpdatePagerRTC();
+                Assert.False(rtc.UpdatePagerRTCByStream(pager.Port));
+                Assert.Equal(104, rtc.GetErrorcode());
+            }
+            // the read's packets not answered, or the begin's reply with a wrong CRC
+            foreach (string fault in new[] { "silent-reads", "bad-read-crc" })
+            {
+                using (Pager pager = new Pager("--fault", fault))
+                {
+                    Assert.False(new VoiceMsg().ReadByStream(pager.Port));
+                }
+            }
+        }
+
+        [Fact]
         public void VoiceMsgReadsTheEepromBlock()
         {
             byte[] mark = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();

@@ -14,55 +14,55 @@ namespace TestMenuPromptUpdate
                 cpData = Global.AppendByteArrays(cpData, cpNoBlock);
                 GlobalValue.Cpp = (_Codeplug)HelpStruct.BytesToStruct(cpData, GlobalValue.Cpp.GetType());
 
-                SetFreq();
+                bool result = SetFreq();
                 c.print();
                 c.Reset("SetPLLFreq");
 
-                SetPLLFreq();
+                result &= SetPLLFreq();
                 c.print();
                 c.Reset("SetChanelAlias");
 
-                SetChanelAlias();
+                result &= SetChanelAlias();
                 c.print();
                 c.Reset("SetMenuScanChanel");
 
-                SetMenuScanChanel();
+                result &= SetMenuScanChanel();
                 c.print();
                 c.Reset("SetScanList");
 
-                SetScanList();
+                result &= SetScanList();
                 c.print();
                 c.Reset("SetSignalingSetting");
 
-                SetSignalingSetting();
+                result &= SetSignalingSetting();
                 c.print();
                 c.Reset("SetGSMACK");
 
-                SetGSMACK();
+                result &= SetGSMACK();
                 c.print();
                 c.Reset("SetGSMContactBook");
 
-                SetGSMContactBook();
+                result &= SetGSMContactBook();
                 c.print();
                 c.Reset("SetMDCCanStatus");
 
-                SetMDCCanStatus();
+                result &= SetMDCCanStatus();
                 c.print();
                 c.Reset("SetGSMCanStatus");
 
 
-                SetGSMCanStatus();
+                result &= SetGSMCanStatus();
                 c.print();
                 c.Reset("SetGSMCanMsg");
 
 
-                SetGSMCanMsg();
+                result &= SetGSMCanMsg();
                 c.print();
                 c.Reset("SetSourcePrompt");
 
-                SetSourcePrompt();
+                result &= SetSourcePrompt();
                 c.print();
-                return true;
+                return result;
             }
             catch
             {
@@ -305,7 +305,7 @@ namespace TestMenuPromptUpdate
                         st.buff5tone[m] = (_buff5Tone)HelpStruct.BytesToStruct(GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type1[m].cp_Tone_ID_Table, st.buff5tone[m].GetType());
                         for (int s = 0; s < st.buff5tone[m].cp_buff_5Tone.Length; s++)
                         {
-                            if (Int32.Parse(Global.SwapByte(st.buff5tone[m].cp_buff_5Tone[s].byte4).ToString("X2")) > 0)
+                            if (Int32.Parse(Global.SwapByte(st.buff5tone[m].cp_buff_5Tone[s].byte4).ToString("X2"), System.Globalization.NumberStyles.HexNumber) > 0)
                             {
                                 idFiveTone[m][s] = 1;
                             }
@@ -321,9 +321,10 @@ namespace TestMenuPromptUpdate
                     if ((GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type2[m].cp_MSK_Type & 3) == 1)
                     {
                         mskToneItem[m] = ("MSK Tone Table " + (m + 1)).ToString();
+                        st.buffMSK[m] = (_buffMSK)HelpStruct.BytesToStruct(GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type2[m].cp_MSK_ID_Setting, st.buffMSK[m].GetType());
                         for (int s = 0; s < st.buffMSK[m].cp_buff_MSK.Length; s++)
                         {
-                            if (st.buffMSK[m].cp_buff_MSK[s].byte2.ToString("X2").Length > 0)
+                            if (st.buffMSK[m].cp_buff_MSK[s].byte2.ToString("X2") != "FF")
                             {
                                 idMskTone[m][s] = 1;
                             }

@@ -131,12 +131,16 @@ namespace G1MenuPromptUpdate
                 try
                 {
                     // G1 task:project-535 - add for menu update
-                    pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMenuPromptFlash, tmpdata, 1);
+                    if (!pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMenuPromptFlash, tmpdata, 1))
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.
@@ -210,12 +214,16 @@ namespace G1MenuPromptUpdate
                 try
                 {
                     // G1 task:project-535 - add for menu update
-                    pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMenuPromptFlash, tmpdata, 1);
+                    if (!pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMenuPromptFlash, tmpdata, 1))
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.
@@ -380,12 +388,17 @@ namespace G1MenuPromptUpdate
                 {
                     bool result = false;
                     // G1 task:project-535 - add for menu update
-                    result = pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMusicAlertFlash, tmpdata, 1);
+                    result = pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMenuPromptFlash, tmpdata, 1);
+                    if (!result)
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
 
@@ -540,12 +553,16 @@ namespace G1MenuPromptUpdate
                 try
                 {
                     // G1 task:project-535 - add for menu update
-                    pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WritePromptTable, tmpdata, 1);
+                    if (!pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WritePromptTable, tmpdata, 1))
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.
@@ -626,6 +643,7 @@ namespace G1MenuPromptUpdate
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.
@@ -767,11 +785,16 @@ namespace G1MenuPromptUpdate
                     bool result = false;
                     // G1 task:project-535 - add for menu update
                     result = pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMusicAlertFlash, tmpdata, 1);
+                    if (!result)
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
 
@@ -846,12 +869,16 @@ namespace G1MenuPromptUpdate
                 try
                 {
                     // G1 task:project-535 - add for menu update
-                    pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMusicAlertFlash, tmpdata, 1);
+                    if (!pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMusicAlertFlash, tmpdata, 1))
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.

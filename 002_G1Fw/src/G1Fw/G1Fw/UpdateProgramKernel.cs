@@ -214,6 +214,7 @@ namespace G1FwUpdate
             }
             else
             {
+                Errorcode = ppg.GetErrorcode();
                 return Errorcode;
             }
         }
@@ -239,6 +240,7 @@ namespace G1FwUpdate
             }
             else
             {
+                Errorcode = ppg.GetErrorcode();
                 return Errorcode;
             }
         }
@@ -264,6 +266,7 @@ namespace G1FwUpdate
             }
             else
             {
+                Errorcode = ppg.GetErrorcode();
                 return Errorcode;
             }
         }
@@ -552,7 +555,7 @@ namespace G1FwUpdate
                     int i = 0;
                     int atLength = abTempFirstPackIndex.ToArray().Length;
                     Boolean findMCUAP = true;
-                    int isMCUAPstart = 0; //除128都是1024開始
+                    int isMCUAPstart = atLength; //除128都是1024開始
                     for ( i = 0; i < atLength; i++)
                     { 
                         int currentStartAddress = Convert.ToInt32(abTempFirstPackIndex.ToArray().GetValue(i)) * 128 + 0x080000; //不管是哪一種寫入方式，都要算是否有Main Program存在
@@ -610,7 +613,8 @@ namespace G1FwUpdate
                             break;
 
                         default:
-                            break;
+                            Errorcode = (int)ErrorCode.UpdateModeError;
+                            return false;
                     }
                     if (!result)
                     {

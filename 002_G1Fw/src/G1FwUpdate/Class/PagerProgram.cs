@@ -908,12 +908,14 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                                 else
                                 {
                                     //CRC FAIL
+                                    isSuccess = false;
                                 }
                                 #endregion a
                             }
                             else
                             {
                                 //Verification Fail
+                                isSuccess = false;
                             }
                         }
                         else
@@ -1004,12 +1006,14 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                     else
                     {
                         //CRC FAIL
+                        isSuccess = false;
                     }
                     #endregion a
                 }
                 else
                 {
                     //Verification Fail
+                    isSuccess = false;
                 }
             }
             else
@@ -1037,8 +1041,8 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                 isSuccess = ReadDataTransmission(opCode);
 
                 // Purpose : Backup ReadData Data
-                byte[] tmpReadData = new byte[ReadData.Length];
-                Array.Copy(ReadData, tmpReadData, tmpReadData.Length);
+                byte[] tmpReadData = new byte[ReadData == null ? 0 : ReadData.Length];
+                Array.Copy(ReadData ?? tmpReadData, tmpReadData, tmpReadData.Length);
                 // --
                 if (isSuccess)
                 {
@@ -1088,8 +1092,8 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                 isSuccess = ReadDataTransmission(opCode, startAdd, readLen);
 
                 // Purpose : Backup ReadData Data
-                byte[] tmpReadData = new byte[ReadData.Length];
-                Array.Copy(ReadData, tmpReadData, tmpReadData.Length);
+                byte[] tmpReadData = new byte[ReadData == null ? 0 : ReadData.Length];
+                Array.Copy(ReadData ?? tmpReadData, tmpReadData, tmpReadData.Length);
                 // --
                 if (isSuccess)
                 {
@@ -1153,7 +1157,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                 }
                 else
                 {
-                    isSuccess = true;
+                    isSuccess = false;
                 }
 
                 requestCount++;

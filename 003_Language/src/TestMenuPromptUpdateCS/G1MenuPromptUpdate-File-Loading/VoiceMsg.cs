@@ -74,11 +74,16 @@ namespace G1DataBackup
                 try
                 {
                     tmpdata = pm.PerformPagerRead(PagerProgramming.PP_OperateCode.ReadEEPROMByAddress, 1);
+                    if (tmpdata == null)
+                    {
+                        throw new Exception("Read EEPROM failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    _serialPort.Close();
                     return false;
                 }
 

@@ -334,6 +334,7 @@ namespace TestMenuPromptUpdate
                             else
                             {
                                 LogManager.SendError("RC Fail", GetType());
+                                returnValue = false;
                             }
                         }
                         else
@@ -417,7 +418,7 @@ namespace TestMenuPromptUpdate
                 }
                 else
                 {
-                    returnValue = true;
+                    returnValue = false;
                     requestCount++;
                 }
                               

@@ -277,9 +277,9 @@ namespace G1FwUpdate
                     uiMot_StartAddress_pre = uiMot_AddressNow;
                 }
                 #region 若該檔的檔尾有不足FLASH容量，需將剩餘的空間補滿
-                if (uiFlashRamSize_setting > uiMot_StartAddress_pre)
+                if (uiMot_StartAddress + uiFlashRamSize_setting > uiMot_StartAddress_pre)
                 {
-                    uiLongCnt = uiFlashRamSize_setting - uiMot_StartAddress_pre;
+                    uiLongCnt = uiMot_StartAddress + uiFlashRamSize_setting - uiMot_StartAddress_pre;
 
                     if (uiLongCnt != uiMot_DaCntPre)
                     {
@@ -526,9 +526,9 @@ namespace G1FwUpdate
                     uiMot_StartAddress_pre = uiMot_AddressNow;
                 }
                 #region 若該檔的檔尾有不足FLASH容量，需將剩餘的空間補滿
-                if (uiFlashRamSize_setting > uiMot_StartAddress_pre)
+                if (uiMot_StartAddress + uiFlashRamSize_setting > uiMot_StartAddress_pre)
                 {
-                    uiLongCnt = uiFlashRamSize_setting - uiMot_StartAddress_pre;
+                    uiLongCnt = uiMot_StartAddress + uiFlashRamSize_setting - uiMot_StartAddress_pre;
 
                     if (uiLongCnt != uiMot_DaCntPre)
                     {

@@ -102,11 +102,16 @@ namespace G1PagerRTCUpdate
 
 
                     bool result = pm.PreformPagerRTCUpdate(PagerProgramming.PP_OperateCode.WritePagerRTCUpdate, tmpdata, 1);
+                    if (!result)
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.
