@@ -300,8 +300,12 @@ namespace PagerStub
                     return;
             }
 
-            if (status == 0x40 && n == 0 && code == rdCode && fault == "silent-reads") { Log("fault: read chunk not answered"); return; }
-            if (status == 0x40 && n == 0 && code == rdCode) { ReadChunk(seq); return; }
+            if (status == 0x40 && n == 0 && code == rdCode)
+            {
+                if (fault == "silent-reads") Log("fault: read chunk not answered");
+                else ReadChunk(seq);
+                return;
+            }
             if (status == 0x10 && n == 10 && !boot && ReadName(code) != null) { BeginRead(code, seq, body); return; }
             if (status == 0x10 && n == 14 && WriteName(code) != null && boot == IsFirmware(code)) { BeginWrite(code, seq, body); return; }
             Log("ignored " + Code(code) + " status " + status.ToString("X2") + " (" + Mode + " mode)");
