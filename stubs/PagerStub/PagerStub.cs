@@ -1,7 +1,7 @@
 // PagerStub.cs - a stand-in for the G1 pager device, for running and testing the service
 // pack without hardware. It opens a serial device (normally one end of a socat pty pair,
 // see stubs/pager.sh) and answers the frames that the host code sends
-// (002_G1Fw PagerProgram, 003_Language PagerProgramming): handshakes, mode switches,
+// (G1FwUpdate PagerProgram, G1MenuPromptUpdate PagerProgramming): handshakes, mode switches,
 // reads and writes of its EEPROM, flash and areas, versions and checksums.
 // A command that its current mode (application or bootloader) does not serve gets no answer.
 using System;

@@ -7,7 +7,7 @@ namespace G1ServicePack.Tests
     static class Data
     {
         public static readonly string Root = Find();
-        public static string Resources { get { return Path.Combine(Root, "001_WindowsApplication1", "src", "Resources"); } }
+        public static string Resources { get { return Path.Combine(Root, "FW_Update_ServicePack", "Resources"); } }
         public static string Mot { get { return Path.Combine(Resources, "G1_Firmware_AVV0347EN.mot"); } }
 
         static string Find()
