@@ -103,7 +103,7 @@ namespace FW_Update_ServicePack
 
         private void AccordingToUpdateRangeShowArrow()
         {
-            if (1== _updateRange)
+            if ((int)UpdateRange.All == _updateRange)
             {
                 label_To_512K.Visible = true;
             }
@@ -125,11 +125,11 @@ namespace FW_Update_ServicePack
                 string[] PortList = System.IO.Ports.SerialPort.GetPortNames();
                 for (int i = 0; i < PortList.Length; i++)
                 {
-                    System.Windows.Forms.ToolStripMenuItem temp = new System.Windows.Forms.ToolStripMenuItem(PortList[i]);
+                    System.Windows.Forms.ToolStripMenuItem portItem = new System.Windows.Forms.ToolStripMenuItem(PortList[i]);
                     if (COMPort == PortList[i])
-                    {  temp.Checked = true; }
+                    {  portItem.Checked = true; }
 
-                    settingToolStripMenuItem.DropDownItems.Add(temp);
+                    settingToolStripMenuItem.DropDownItems.Add(portItem);
                     settingToolStripMenuItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.settingToolStripMenuItem_DropDownItemClicked);
                 }
             }
@@ -146,14 +146,14 @@ namespace FW_Update_ServicePack
                 _assembly = Assembly.GetExecutingAssembly();
                 _textStreamReader = new StreamReader(_assembly.GetManifestResourceStream("FW_Update_ServicePack.Configuration.txt"));
 
-                    Config._newVersion = GetEachValueInConfig().ToString();
+                    Config._newVersion = GetEachValueInConfig();
                     Config._updateRange = Convert.ToInt32(GetEachValueInConfig());
                     Config.isTestVersion = Convert.ToBoolean(GetEachValueInConfig());
                     Config.isUpdateMenuPrompt = Convert.ToBoolean(GetEachValueInConfig());
-                    Config._menuPrompt = GetEachValueInConfig().ToString();
+                    Config._menuPrompt = GetEachValueInConfig();
                     Config.isUpdatePrompt = Convert.ToBoolean(GetEachValueInConfig());
-                    Config._PromptTable = GetEachValueInConfig().ToString();
-                    Config._PromptData = GetEachValueInConfig().ToString();
+                    Config._PromptTable = GetEachValueInConfig();
+                    Config._PromptData = GetEachValueInConfig();
                     Config.isReadEEProm = Convert.ToBoolean(GetEachValueInConfig());
                     Config.isWriteEEProm = Convert.ToBoolean(GetEachValueInConfig());
                     Config.isEnableBTModuleBit = Convert.ToBoolean(GetEachValueInConfig());
@@ -206,13 +206,7 @@ namespace FW_Update_ServicePack
         }
         private DialogResult promptDialog(string text,string caption)
         {
-            MessageBoxButtons button = MessageBoxButtons.OKCancel;
-            MessageBoxIcon Icon = MessageBoxIcon.Exclamation;
-            DialogResult result;
-
-            result = System.Windows.Forms.MessageBox.Show(text, caption, button, Icon);
-
-            return result;
+            return System.Windows.Forms.MessageBox.Show(text, caption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation);
         }
         private void startUpdate(object o)
         {
@@ -291,9 +285,9 @@ namespace FW_Update_ServicePack
                     {
                         toolStripStatusLabel_Message.Text = "Firmware updating, (phase 1/2).";
                         progressBar_UpdatePercent.Value = _updatePercent;
-                        string flag = _ldfsInstance.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel", "isUpdateOverBootloader").ToString();
-                        Console.WriteLine(flag);
-                        if ("True" == flag)
+                        string overBootloader = _ldfsInstance.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel", "isUpdateOverBootloader").ToString();
+                        Console.WriteLine(overBootloader);
+                        if ("True" == overBootloader)
                         {
                             textBox_OverBLD.Text = "Over";
                             _isWriteOverBootloader = true;

@@ -115,9 +115,9 @@ namespace FW_Update_ServicePack
                         string nV = Config._newVersion.Substring(12, 9);
                         string oV = Config._oldVersion;
                         //cp1名稱 :   ESN + old version + "_1.cp"   ; 
-                        sFilename = Path.Combine(Form_Main.ExePath, "" + ESN + "_" + oV + "_1.cp");
+                        sFilename = Path.Combine(Form_Main.ExePath, ESN + "_" + oV + "_1.cp");
                         //cp2名稱 :   ESN + new version + "_2.cp"   ;
-                        sFilename2 = Path.Combine(Form_Main.ExePath, "" + ESN + "_" + nV + "_2.cp");
+                        sFilename2 = Path.Combine(Form_Main.ExePath, ESN + "_" + nV + "_2.cp");
 
                         string cAddress = "0000";
                         string cDataLength = "8000";
@@ -136,8 +136,6 @@ namespace FW_Update_ServicePack
                     {
                         EEPROM_Managent eeprom = new EEPROM_Managent();
                         eeprom.ReadAddressAndData();
-                        object[] strAddress = eeprom.EEAddress.ToArray();
-                        object[] strValue = eeprom.EEData.ToArray();
             
                         //write eeprom
                         for (int i = 0; i < eeprom.DataCount; i++)
@@ -169,9 +167,9 @@ namespace FW_Update_ServicePack
                             byte[] resultGsmEEPROM = (byte[])_ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel", "ReadThenReturnEEPROM", _comPort, rGBAddress, rGBDataLength);
                             if (resultGsmEEPROM.Length == 1)
                             {
-                                if (Convert.ToInt32(resultEEPROM[0].ToString()) >= 128)
+                                if (resultEEPROM[0] >= 128)
                                 {
-                                    if (Convert.ToInt32(resultGsmEEPROM[0].ToString()) >= 128)
+                                    if (resultGsmEEPROM[0] >= 128)
                                     {
                                         gsmBTBit = "C0";
                                     }
@@ -182,7 +180,7 @@ namespace FW_Update_ServicePack
                                 }
                                 else
                                 {
-                                    if (Convert.ToInt32(resultGsmEEPROM[0].ToString()) >= 128)
+                                    if (resultGsmEEPROM[0] >= 128)
                                     {
                                         gsmBTBit = "80";
                                     }
@@ -248,8 +246,8 @@ namespace FW_Update_ServicePack
                 }
                 else
                 {
-                    string motPath = "FW_Update_ServicePack." + _newVersion;
-                    Stream motStream = GetExecuteAssemblyManifestResourceStream(motPath);
+                    string motResource = "FW_Update_ServicePack." + _newVersion;
+                    Stream motStream = GetExecuteAssemblyManifestResourceStream(motResource);
                     result = _ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel", "UpdateFirmware", _comPort, motStream, _updateRange).ToString();
                 }
 
@@ -264,8 +262,8 @@ namespace FW_Update_ServicePack
                 if (Config.isUpdatePrompt)
                 {
                     Thread.Sleep(4000);
-                    string promptTableStream = "FW_Update_ServicePack." + Config._PromptTable;
-                    Stream ioStream = GetExecuteAssemblyManifestResourceStream(promptTableStream);
+                    string promptTableResource = "FW_Update_ServicePack." + Config._PromptTable;
+                    Stream ioStream = GetExecuteAssemblyManifestResourceStream(promptTableResource);
                     result = _ldfs.Invoke("G1MenuPromptUpdate.dll","G1MenuPromptUpdate","UpdatePrompt","UpdatePromptTableByStream",_comPort,ioStream).ToString();
                     if ("False" == result)
                     {
@@ -273,8 +271,8 @@ namespace FW_Update_ServicePack
                         return;
                     }
 
-                    string promptDataStream = "FW_Update_ServicePack." + Config._PromptData;
-                    ioStream = GetExecuteAssemblyManifestResourceStream(promptDataStream);
+                    string promptDataResource = "FW_Update_ServicePack." + Config._PromptData;
+                    ioStream = GetExecuteAssemblyManifestResourceStream(promptDataResource);
                     result = _ldfs.Invoke("G1MenuPromptUpdate.dll", "G1MenuPromptUpdate", "UpdatePrompt", "UpdatePromptDataByStream", _comPort, ioStream).ToString();
                     if ("False" == result)
                     {
@@ -319,35 +317,31 @@ namespace FW_Update_ServicePack
             }
 
             string[] str = new string[len];
-            string int2 = "";
+            string lineHex = "";
             int k = 0;
             foreach (string item in ori)
             {
-                int2 += item;
+                lineHex += item;
 
-                if (int2.Length == 32)
+                if (lineHex.Length == 32)
                 {
-                    str[k] = Global.PackingSRecord(int2, k * 16 + Convert.ToInt32(startAdd));
-                    int2 = "";
+                    str[k] = Global.PackingSRecord(lineHex, k * 16 + Convert.ToInt32(startAdd));
+                    lineHex = "";
                     k++;
                 }
             }
 
             if (k == len - 1)
             {
-                str[k] = Global.PackingSRecord(int2, k * 16 + Convert.ToInt32(startAdd));
+                str[k] = Global.PackingSRecord(lineHex, k * 16 + Convert.ToInt32(startAdd));
             }
             File.WriteAllLines(sfilename, str);
         }
 
         //函數說明：依 resource 檔名，取得 Resource Stream
-        private static Stream GetExecuteAssemblyManifestResourceStream(string resourceStream)
+        private static Stream GetExecuteAssemblyManifestResourceStream(string resourceName)
         {
-            Assembly thisExe;
-            Stream iostr;
-            thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-            iostr = thisExe.GetManifestResourceStream(resourceStream);
-            return iostr;
+            return Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
         }
 
         /// <summary>
@@ -357,8 +351,7 @@ namespace FW_Update_ServicePack
         private bool VerifyG1Version()
         {
             //get version in pager
-            bool getVersionInG1 = GetVersionOfG1InProgrammer();
-            if (getVersionInG1)
+            if (GetVersionOfG1InProgrammer())
             {
 
                 VerCtrl.ReadLegalVersion();
@@ -442,15 +435,12 @@ namespace FW_Update_ServicePack
         /// </summary>
         private bool GetVersionOfG1InProgrammer()
         {
-            string versionInG1infor = "";
-            versionInG1infor = _ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel",
+            string versionInG1infor = _ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel",
                                             "GetG1AndBootloader_VersionAndChecksum", sp).ToString();
             if ("Error Error" == versionInG1infor)
             {
-                string bootloaderVersionResult = "";
-                bootloaderVersionResult = _ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel","GetBootloaderVersion", sp).ToString();
-                int length = bootloaderVersionResult.Length;
-                if (61 == length)
+                string bootloaderVersionResult = _ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel","GetBootloaderVersion", sp).ToString();
+                if (61 == bootloaderVersionResult.Length)
                 {
                     return true;
                 }
