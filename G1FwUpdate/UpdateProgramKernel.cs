@@ -515,8 +515,8 @@ namespace G1FwUpdate
         {
             int ret = 1;
             bool result = false;
-            bool DoserialWrite = false;
-            bool DoWriteForce0xFF = false;
+            bool needStartHandShake = false;
+            bool needEndHandShake = false;
             MotParser motParser = new MotParser();
             if (useMotStream)
             {
@@ -554,24 +554,24 @@ namespace G1FwUpdate
                 {
                     int i = 0;
                     int atLength = abTempFirstPackIndex.ToArray().Length;
-                    Boolean findMCUAP = true;
-                    int isMCUAPstart = atLength; //除128都是1024開始
+                    Boolean findBootloader = true;
+                    int bootloaderStart = atLength; //除128都是1024開始
                     for ( i = 0; i < atLength; i++)
                     { 
                         int currentStartAddress = Convert.ToInt32(abTempFirstPackIndex.ToArray().GetValue(i)) * 128 + 0x080000; //不管是哪一種寫入方式，都要算是否有Main Program存在
-                        if ( currentStartAddress >= 0xF0000 && findMCUAP)
+                        if ( currentStartAddress >= 0xF0000 && findBootloader)
                         {
-                            findMCUAP = false;
-                            isMCUAPstart = i;
+                            findBootloader = false;
+                            bootloaderStart = i;
                         }                    
                     }
                     
-                    for (i = 0; i < isMCUAPstart; i++)
+                    for (i = 0; i < bootloaderStart; i++)
                     {
                         totalMainProgramPacket = totalMainProgramPacket + Convert.ToInt32(abTempPackLength.ToArray().GetValue(i));
                     }
 
-                    for (i = isMCUAPstart; i < atLength; i++)
+                    for (i = bootloaderStart; i < atLength; i++)
                     {
                         totalBootloaderPacket = totalBootloaderPacket + Convert.ToInt32(abTempPackLength.ToArray().GetValue(i));
                     }
@@ -581,35 +581,35 @@ namespace G1FwUpdate
                     {
                         case (int)Type.G1_All:
                             totalPacket = totalMainProgramPacket + totalBootloaderPacket;
-                            DoserialWrite = true;
-                            DoWriteForce0xFF = false;
+                            needStartHandShake = true;
+                            needEndHandShake = false;
                             result = ppg.RunPagerWrite(PagerProgram.PP_OperateCode.FirmwareUpdate_G1_All, FsFileData, abTempFirstPackIndex,
-                                                   abTempPackLength, isMCUAPstart, atLength, DoserialWrite, DoWriteForce0xFF);
+                                                   abTempPackLength, bootloaderStart, atLength, needStartHandShake, needEndHandShake);
 
                             if (result)
                             {
-                                DoserialWrite = false; ;
-                                DoWriteForce0xFF = true;
+                                needStartHandShake = false;
+                                needEndHandShake = true;
                                 result = ppg.RunPagerWrite(PagerProgram.PP_OperateCode.FirmwareUpdate_G1_All, FsFileData, abTempFirstPackIndex,
-                                                   abTempPackLength, 0, isMCUAPstart, DoserialWrite, DoWriteForce0xFF);
+                                                   abTempPackLength, 0, bootloaderStart, needStartHandShake, needEndHandShake);
                             }
                             break;
 
                         case (int)Type.G1_MainProgram:
                             totalPacket = totalMainProgramPacket;
-                            DoserialWrite = true;
-                            DoWriteForce0xFF = true;
+                            needStartHandShake = true;
+                            needEndHandShake = true;
                             result = ppg.RunPagerWrite(PagerProgram.PP_OperateCode.FirmwareUpdate_G1_MainProgram, FsFileData, abTempFirstPackIndex,
-                                                   abTempPackLength, 0, isMCUAPstart, DoserialWrite, DoWriteForce0xFF);
+                                                   abTempPackLength, 0, bootloaderStart, needStartHandShake, needEndHandShake);
                             break;
 
 
                         case (int)Type.G1_Bootloader:
                             totalPacket = totalBootloaderPacket;
-                            DoserialWrite = true;
-                            DoWriteForce0xFF = true;
+                            needStartHandShake = true;
+                            needEndHandShake = true;
                             result = ppg.RunPagerWrite(PagerProgram.PP_OperateCode.FirmwareUpdate_G1_Bootloader, FsFileData, abTempFirstPackIndex,
-                                                   abTempPackLength, isMCUAPstart, atLength, DoserialWrite, DoWriteForce0xFF);
+                                                   abTempPackLength, bootloaderStart, atLength, needStartHandShake, needEndHandShake);
                             break;
 
                         default:
@@ -680,17 +680,17 @@ namespace G1FwUpdate
         /// </summary>
         public string GetMainProgramChecksumStep16()
         {
-            return MainProgramChecksumStep16; ;
+            return MainProgramChecksumStep16;
         }
 
         public string GetMainProgramChecksumStep1()
         {
-            return MainProgramChecksumStep1; ;
+            return MainProgramChecksumStep1;
         }
 
         public string GetBootloaderChecksumStep1()
         {
-            return BootloaderChecksumStep1; ;
+            return BootloaderChecksumStep1;
         }
 		
         /// <summary>
@@ -862,8 +862,7 @@ namespace G1FwUpdate
 
             int count  = ppg.GetWritePacketCount();
 
-            int iPercent = (count * 100) / totalPacket;
-            return iPercent;
+            return (count * 100) / totalPacket;
         }
         /// <summary>
         ///重設FW Update百分比

@@ -91,13 +91,13 @@ namespace SystemKernel.Pelbenor.Library.Protocol
         /// <returns>是否寫入成功</returns>
         public Boolean EnterPagerWrite(PagerProgram.PP_OperateCode cmd,byte[] data)
         {				
-            Boolean q = false;
-            q = pp.RunPagerWrite(cmd, data);
-            if (q)
+            Boolean result = false;
+            result = pp.RunPagerWrite(cmd, data);
+            if (result)
             {
 
             }
-            return q;
+            return result;
         } 
       
 

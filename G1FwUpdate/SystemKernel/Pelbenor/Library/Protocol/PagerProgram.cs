@@ -595,7 +595,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             {
                 crcValue = 0;
                 length = 0;
-                opIndex = 30; //Bitap index
+                opIndex = (int)PP_OperateCode.Switch2Bootloader; //Bitap index
 
                 sequenceCount++;
                 Initial();
@@ -1313,7 +1313,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             bool sendFlag = true;
             int length = 0;
             int transmissionMaximum = TransmissionMaximum;
-            int suidui = 0;
+            int responseLength = 0;
             TransmissionCount = 0;
             timerMaximum = 1000;
             while (sendFlag)
@@ -1373,8 +1373,8 @@ namespace SystemKernel.Pelbenor.Library.Protocol
 
                         data[11] = Global.CheckSum(data, 0, 11);
 
-                        suidui = 14 + transmissionMaximum + 2;
-                        isSuccess = CheckData(suidui, writeData, 2);
+                        responseLength = 14 + transmissionMaximum + 2;
+                        isSuccess = CheckData(responseLength, writeData, 2);
 
                         if (isSuccess)
                         {
@@ -1384,7 +1384,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                             dataBuffer.AddRange(continueData);
                             TransmissionCount += transmissionMaximum;
 
-                            if (ReadData.Length != suidui)
+                            if (ReadData.Length != responseLength)
                             {
                                 sendFlag = false;
                                 isSuccess = false;
@@ -1454,7 +1454,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             bool sendFlag = true;
             int length = 0;
             int transmissionMaximum = TransmissionMaximum;
-            int suidui = 0;
+            int responseLength = 0;
             TransmissionCount = 0;
             timerMaximum = 1000;
             while (sendFlag)
@@ -1489,7 +1489,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                         writeData[9] = 0x00;
                         writeData[10] = 0x40;
 
-                        writeData[11] = Global.CheckSum(writeData, 0, 11); ;
+                        writeData[11] = Global.CheckSum(writeData, 0, 11);
 
                         HeaderCode(ref writeData, oc, sequenceCount, 0, 0x40);
                     }
@@ -1514,8 +1514,8 @@ namespace SystemKernel.Pelbenor.Library.Protocol
 
                         data[11] = Global.CheckSum(data, 0, 11);
 
-                        suidui = 14 + transmissionMaximum + 2;
-                        isSuccess = CheckData(suidui, writeData, 2);
+                        responseLength = 14 + transmissionMaximum + 2;
+                        isSuccess = CheckData(responseLength, writeData, 2);
 
                         if (isSuccess)
                         {
@@ -1526,7 +1526,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                             dataBuffer.AddRange(continueData);
                             TransmissionCount += transmissionMaximum;
 
-                            if (ReadData.Length != suidui)
+                            if (ReadData.Length != responseLength)
                             {
                                 sendFlag = false;
                                 isSuccess = false;
@@ -2034,7 +2034,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             byte[] writeData;
             byte[] confirmData;
 
-            int oc = (int)PP_OperateCode.Complete + 8;
+            int oc = (int)PP_OperateCode.FirmwareUpdate_Complete;
             int length = 0;
 
             Initial();
@@ -2206,8 +2206,8 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             if (isSuccess)
             {
                 String totalData = Global.ByteArrayToHexString(ReadData);
-                String version = "Bootloader Checksum: " + totalData.Substring(28, 8);
-                return version;
+                String checksum = "Bootloader Checksum: " + totalData.Substring(28, 8);
+                return checksum;
             }
             else
             {
@@ -2360,8 +2360,8 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             if (isSuccess)
             {
                 String totalData = Global.ByteArrayToHexString(ReadData);
-                String version = "G1 Checksum: " + totalData.Substring(28, 8) + " BLD Checksum: " + totalData.Substring(36, 8);
-                return version;
+                String checksum = "G1 Checksum: " + totalData.Substring(28, 8) + " BLD Checksum: " + totalData.Substring(36, 8);
+                return checksum;
             }
             else
             {
@@ -2430,12 +2430,12 @@ namespace SystemKernel.Pelbenor.Library.Protocol
 
             int crcValue = 0;
             byte[] data;
-            byte[] writeData;
+            byte[] confirmData;
 
             bool sendFlag = true;
             int length = 0;
             int transmissionMaximum = TransmissionMaximum;
-            int oc = 16;
+            int oc = (int)PP_OperateCode.Continue;
             TransmissionCount = 0;
 
             while (sendFlag)
@@ -2458,7 +2458,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                 }
 
                 #region a
-                oc = 16; //continue
+                oc = (int)PP_OperateCode.Continue; //continue
                 length = headerLength + 2 + transmissionMaximum + 2;
                 data = new byte[length];
                 bodyLength = (ushort)(transmissionMaximum + 2);
@@ -2477,11 +2477,11 @@ namespace SystemKernel.Pelbenor.Library.Protocol
 
                 length = headerLength;
                 oc = (int)opCode;
-                writeData = new byte[length];
-                HeaderCode(ref writeData, oc, sequenceCount, 0, 0x40);
+                confirmData = new byte[length];
+                HeaderCode(ref confirmData, oc, sequenceCount, 0, 0x40);
 
                 //Send..
-                isSuccess = CheckData(writeData, data, 3);
+                isSuccess = CheckData(confirmData, data, 3);
                 TransmissionCount += TransmissionMaximum;
                 writePacketCount++;
                 if (isSuccess == false)
@@ -2556,23 +2556,23 @@ namespace SystemKernel.Pelbenor.Library.Protocol
 
                             if (errIndex == 0)
                             {
-                                Errorcode = 13;
+                                Errorcode = (int)PP_ErrorIndex.CPSVerFlagDifferent;
                             }
                             else if (errIndex <= 3)
                             {
-                                Errorcode = 14;
+                                Errorcode = (int)PP_ErrorIndex.OpcodeDifferent;
                             }
                             else if (errIndex <= 5)//15
                             {
-                                Errorcode = 15;
+                                Errorcode = (int)PP_ErrorIndex.SequenceIDDifferent;
                             }
                             else if (errIndex <= 7) //16
                             {
-                                Errorcode = 16;
+                                Errorcode = (int)PP_ErrorIndex.BodyDataLengthDifferent;
                             }
                             else if (errIndex <= 9) //17
                             {
-                                Errorcode = 17;
+                                Errorcode = (int)PP_ErrorIndex.AckSequenceIDDifferent;
                             }
                             else if (errIndex == 10) //
                             {
@@ -2630,19 +2630,19 @@ namespace SystemKernel.Pelbenor.Library.Protocol
                             }
                             else if (errIndex == 11) // CRC_A //18
                             {
-                                Errorcode = 18;
+                                Errorcode = (int)PP_ErrorIndex.ChecksumDifferent;
                             }
                             else if ((errIndex == 12) || (errIndex == 13)) //CRC_B //19
                             {
-                                Errorcode = 19;
+                                Errorcode = (int)PP_ErrorIndex.SessionIDDifferent;
                             }
                             else if ((errIndex == bytes.Length) || (errIndex == (bytes.Length - 1)))
                             {
-                                Errorcode = 20;
+                                Errorcode = (int)PP_ErrorIndex.CRCDifferent;
                             }
                             else
                             {
-                                Errorcode = 21;
+                                Errorcode = (int)PP_ErrorIndex.DataError;
                             }
 
                             isSuccess = false;
@@ -2682,12 +2682,12 @@ namespace SystemKernel.Pelbenor.Library.Protocol
         /// Once Command for Send Write and Read action once.
         /// </summary>
         /// <param name="success">The isSuccess of handshake process before once command.</param>
-        /// <param name="startIndex">The start Index(ID) is OpCode.</param>
+        /// <param name="opIndex">The Index(ID) of the OpCode.</param>
         /// <param name="requestData_12">The Request Data[index =12 ].</param>
         /// <param name="requestData_13">The Request Data[index =13 ].</param>
         /// <param name="requestData_14">The Request Data[index =14 ].</param>
         /// <param name="confirmDataLength">The Confirm Data Length.</param>
-        private bool OnceCommand_WriteRead(bool success, int startIndex, byte requestData_12, byte requestData_13, byte requestData_14, int confirmDataLength)
+        private bool OnceCommand_WriteRead(bool success, int opIndex, byte requestData_12, byte requestData_13, byte requestData_14, int confirmDataLength)
         {
 
             int crcValue = 0;
@@ -2699,7 +2699,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
 
 
             writeData = new byte[length];
-            HeaderCode(ref writeData, startIndex, sequenceCount, 3, 0x10);
+            HeaderCode(ref writeData, opIndex, sequenceCount, 3, 0x10);
 
             writeData[headerLength] = requestData_12;
             writeData[13] = requestData_13;
