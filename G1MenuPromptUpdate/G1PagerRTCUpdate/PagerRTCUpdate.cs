@@ -48,7 +48,7 @@ namespace G1PagerRTCUpdate
         public bool UpdatePagerRTCByStream(string COM)
         {
             COMPort = COM;
-            if (!ReadCodeplugFile())
+            if (!WriteCurrentTimeToPager())
             {
                 return false;
             }
@@ -62,7 +62,7 @@ namespace G1PagerRTCUpdate
         /// this function is for writing the current time to the pager RTC
         /// </summary>
         /// <returns>if success, return true; else return false></returns>
-        private bool ReadCodeplugFile()
+        private bool WriteCurrentTimeToPager()
         {
             try
             {               

@@ -41,7 +41,7 @@ namespace TestMenuPromptUpdate
         /// 5   Read data from the file failed by unknown issue.
         /// 6   Read data from the file failed by the memory or device file was not matched.
         /// </remarks>
-        private int errorCode = 0;
+        private int errorCode = (int)ProcessStatus.Success;
         public int ErrorCode
         {
             get { return errorCode; }
@@ -62,7 +62,7 @@ namespace TestMenuPromptUpdate
 
             bool blnResult = true;
 
-            errorCode = 0;
+            errorCode = (int)ProcessStatus.Success;
 
             try
             {
@@ -126,7 +126,7 @@ namespace TestMenuPromptUpdate
             {
                 blnResult = false;
 
-                if (errorCode == 0)
+                if (errorCode == (int)ProcessStatus.Success)
                 {
                     errorCode = (int)ProcessStatus.ReadFaild;
                 }
@@ -159,7 +159,7 @@ namespace TestMenuPromptUpdate
 
             bool blnResult = true;
 
-            errorCode = 0;
+            errorCode = (int)ProcessStatus.Success;
 
             try
             {
@@ -235,7 +235,7 @@ namespace TestMenuPromptUpdate
             {
                 blnResult = false;
 
-                if (errorCode == 0)
+                if (errorCode == (int)ProcessStatus.Success)
                 {
                     errorCode = (int)ProcessStatus.ReadFaild;
                 }
@@ -260,7 +260,7 @@ namespace TestMenuPromptUpdate
         public bool ReadFromDevice()
         {
             /// In this context do not operate the hardware device directly.
-            errorCode = 0;
+            errorCode = (int)ProcessStatus.Success;
 
             /// Finally TRUE is return to indicate the process is successful.
             return true;
@@ -288,7 +288,7 @@ namespace TestMenuPromptUpdate
             string strChSum = string.Empty;
             bool blnResult = true;
 
-            errorCode = 0;
+            errorCode = (int)ProcessStatus.Success;
 
             try
             {
@@ -316,7 +316,7 @@ namespace TestMenuPromptUpdate
                     }
                     else
                     {
-                        intLength = System.Convert.ToInt32(writeData.Length % 16);
+                        intLength = writeData.Length % 16;
                     }
 
                     strType = "S1";
@@ -338,7 +338,7 @@ namespace TestMenuPromptUpdate
             {
                 blnResult = false;
 
-                if (errorCode == 0)
+                if (errorCode == (int)ProcessStatus.Success)
                 {
                     errorCode = (int)ProcessStatus.WriteFaild;
                 }
@@ -366,7 +366,7 @@ namespace TestMenuPromptUpdate
         private bool WriteToDevice()
         {
             /// In this context do not operate the hardware device directly.
-            errorCode = 0;
+            errorCode = (int)ProcessStatus.Success;
 
             /// Finally TRUE is return to indicate the process is successful.
             return true;

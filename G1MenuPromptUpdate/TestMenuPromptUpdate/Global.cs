@@ -396,8 +396,7 @@ namespace TestMenuPromptUpdate
                 {
                     if (charinString[i] == 0) charinString[i] = ' ';
                 }
-                string temp = new string(charinString);
-                return temp;
+                return new string(charinString);
             }
 
         } 
@@ -411,11 +410,9 @@ namespace TestMenuPromptUpdate
         /// <returns></returns>
         public static bool IsNumeric(object Expression)
         {
-            bool isNum;
             double retNum;
 
-            isNum = Double.TryParse(Convert.ToString(Expression), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out retNum);
-            return isNum;
+            return Double.TryParse(Convert.ToString(Expression), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out retNum);
         } 
         #endregion
 

@@ -9,7 +9,7 @@ namespace TestMenuPromptUpdate
         {
             try
             {
-                Class1 c = new Class1("SetFreq");
+                StepTimer c = new StepTimer("SetFreq");
                 byte[] cpNoBlock = new byte[1000];
                 cpData = Global.AppendByteArrays(cpData, cpNoBlock);
                 GlobalValue.Cpp = (_Codeplug)HelpStruct.BytesToStruct(cpData, GlobalValue.Cpp.GetType());
@@ -186,15 +186,15 @@ namespace TestMenuPromptUpdate
                 {
                     if ((GlobalValue.Cpp.cP_MenuScanChannelInfo.MenuScanChannelInfoIndex[m].iManualScanChannelEnable & 0x40) != 0)
                     {
-                        scAlias[m] = ("Menu Scan Channel " + (m + 1).ToString()).ToString();
+                        scAlias[m] = "Menu Scan Channel " + (m + 1).ToString();
                         if ((GlobalValue.Cpp.cP_MenuScanChannelInfo.MenuScanChannelInfoIndex[m].iScanMode & 0x20) != 0)
                         {
-                            scBand[m] = ("Menu Scan Channel " + (m + 1).ToString()).ToString();
+                            scBand[m] = "Menu Scan Channel " + (m + 1).ToString();
                             scChanel[m] = " ";
                         }
                         else
                         {
-                            scChanel[m] = ("Menu Scan Channel " + (m + 1).ToString()).ToString();
+                            scChanel[m] = "Menu Scan Channel " + (m + 1).ToString();
                             scBand[m] = " ";
                         }
                     }
@@ -235,15 +235,15 @@ namespace TestMenuPromptUpdate
                     if (((GlobalValue.Cpp.cP_ScanList.CP_Channel_Scan_List[sl].cp_ChannelIndex[0].cp_Channel_Index >> 7) & 0x1) != 0
                         && ((GlobalValue.Cpp.cP_ScanList.CP_Channel_Scan_List[sl].cp_ChannelIndex[1].cp_Channel_Index & 0x7F) > 63))
                     {
-                        slMenu[sl] = ("ScanList " + sl).ToString();
-                        slIndex[sl] = ("ScanList " + sl).ToString();
+                        slMenu[sl] = "ScanList " + sl;
+                        slIndex[sl] = "ScanList " + sl;
                     }
 
                     if (((GlobalValue.Cpp.cP_ScanList.CP_Channel_Scan_List[sl].cp_ChannelIndex[0].cp_Channel_Index >> 7) & 0x1) != 0
                         && (((GlobalValue.Cpp.cP_ScanList.CP_Channel_Scan_List[sl].cp_ChannelIndex[1].cp_Channel_Index & 0x7F) <= 63)))
                     {
-                        slChanel[sl] = ("ScanList " + sl).ToString();
-                        slIndex[sl] = ("ScanList " + sl).ToString();
+                        slChanel[sl] = "ScanList " + sl;
+                        slIndex[sl] = "ScanList " + sl;
                     }
                 }
 
@@ -279,7 +279,7 @@ namespace TestMenuPromptUpdate
                 {
                     if (((GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type1[m].cp_Tone_Type >> 4) & 3) == 1)
                     {
-                        twoToneItem[m] = ("2 Tone Table " + (m + 1)).ToString();
+                        twoToneItem[m] = "2 Tone Table " + (m + 1);
 
                         st.buff2tone[m] = (_buff2Tone)HelpStruct.BytesToStruct(GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type1[m].cp_Tone_ID_Table, st.buff2tone[m].GetType());
 
@@ -301,7 +301,7 @@ namespace TestMenuPromptUpdate
 
                     if (((GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type1[m].cp_Tone_Type >> 4) & 3) == 2)
                     {
-                        fiveToneItem[m] = ("5 Tone Table " + (m + 1)).ToString();
+                        fiveToneItem[m] = "5 Tone Table " + (m + 1);
                         st.buff5tone[m] = (_buff5Tone)HelpStruct.BytesToStruct(GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type1[m].cp_Tone_ID_Table, st.buff5tone[m].GetType());
                         for (int s = 0; s < st.buff5tone[m].cp_buff_5Tone.Length; s++)
                         {
@@ -320,7 +320,7 @@ namespace TestMenuPromptUpdate
                 {
                     if ((GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type2[m].cp_MSK_Type & 3) == 1)
                     {
-                        mskToneItem[m] = ("MSK Tone Table " + (m + 1)).ToString();
+                        mskToneItem[m] = "MSK Tone Table " + (m + 1);
                         st.buffMSK[m] = (_buffMSK)HelpStruct.BytesToStruct(GlobalValue.Cpp.cP_Signaling.cp_Signaling_Type2[m].cp_MSK_ID_Setting, st.buffMSK[m].GetType());
                         for (int s = 0; s < st.buffMSK[m].cp_buff_MSK.Length; s++)
                         {

@@ -193,7 +193,7 @@ namespace TestMenuPromptUpdate
             dataSize = 17;
             confirmData = new byte[dataSize];
             HeaderCode(ref confirmData,indexComand, sequenceCount, 0x03, 0x10);
-            confirmData[12] = 0x00;
+            confirmData[headerLength] = 0x00;
                        
             if (BussinessCode == 1)
             {
@@ -546,7 +546,7 @@ namespace TestMenuPromptUpdate
                     opIndex = (int)opCode;
                     HeaderCode(ref confirmData, opIndex, sequenceCount, 0x00, 0x40);
 
-                    opIndex = 0x10;
+                    opIndex = (int)PP_OperateCode.Continue;
 
                     confirmLength = headerLength;
 
@@ -638,7 +638,7 @@ namespace TestMenuPromptUpdate
             HeaderCode(ref data, opIndex, sequenceCount, bodyLength, 0x40);
 
             dataSize = 16;
-            opIndex = 0x11;
+            opIndex = (int)PP_OperateCode.Complete;
 
             confirmData = new byte[dataSize];
             HeaderCode(ref confirmData, opIndex, sequenceCount, 0x02, 0x00);
@@ -805,7 +805,7 @@ namespace TestMenuPromptUpdate
             bool returnValue = true;
             int crcValue = 0;
             byte[] tempData;
-            int opIndex = 0x11;
+            int opIndex = (int)PP_OperateCode.Complete;
             int dataSize = 0;
 
             dataSize = 16;
@@ -835,7 +835,7 @@ namespace TestMenuPromptUpdate
             int crcValue = 0;
             byte[] tempData, confirmData;
             bool IsloopFlag = true;
-            int opIndex = 0x10;
+            int opIndex = (int)PP_OperateCode.Continue;
             int dataSize = 0;
             int normalTransmissionLength = TransmissionMaximum;
 
@@ -855,13 +855,13 @@ namespace TestMenuPromptUpdate
                     IsloopFlag = false;
                 }
 
-                opIndex = 0x10;
+                opIndex = (int)PP_OperateCode.Continue;
                 dataSize = headerLength + 2 + normalTransmissionLength + 2;
                 confirmData = new byte[dataSize];
 
                 bodyLength = (ushort)(normalTransmissionLength + 0x02);
                 HeaderCode(ref confirmData, opIndex, sequenceCount, bodyLength, 0x10);
-                confirmData[12] = Convert.ToByte((communicationCount >> 8) & 0x00FF);
+                confirmData[headerLength] = Convert.ToByte((communicationCount >> 8) & 0x00FF);
                 confirmData[13] = Convert.ToByte(communicationCount & 0x00FF);
                 Array.Copy(wData, TransmissionCount, confirmData, 0x0E, normalTransmissionLength);
                 crcValue = Global.ByteArrayCRC(confirmData, headerLength, normalTransmissionLength + 0x02);

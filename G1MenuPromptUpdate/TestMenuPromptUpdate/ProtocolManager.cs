@@ -24,10 +24,7 @@ namespace TestMenuPromptUpdate
 
         public byte[] PerformPagerRead(PP_OperateCode cmd, int BussinessCode)
         {            
-            bool returnValue = false;
-
-            returnValue = RunPagerRead(cmd, BussinessCode);
-            if (returnValue == true)
+            if (RunPagerRead(cmd, BussinessCode))
             {
                 return ReadData;
             }
@@ -37,10 +34,7 @@ namespace TestMenuPromptUpdate
 
         public bool PerformPagerWrite(PP_OperateCode cmd, byte[] data, int BussinessCode)
         {
-            bool returnValue = false;
-            returnValue = RunPagerWrite(cmd, data, BussinessCode);
-
-            return returnValue;
+            return RunPagerWrite(cmd, data, BussinessCode);
         }
 
         public bool PreformPagerRTCUpdate(PP_OperateCode cmd, byte[] data, int BussinessCode)

@@ -44,11 +44,10 @@ namespace TestMenuPromptUpdate
                 int cnt = 0;
                 foreach (long val in Global.ToneFreqNR)
                 {
-                    int aa = (int)val;
                     cnt++;
-                    if (NR16 == aa)
+                    if (NR16 == val)
                     {
-                        return (float)Global.ToneFreq.GetValue(cnt-1);;
+                        return Global.ToneFreq[cnt-1];
                     }
                 }
                 return (float)Math.Round(1.0 * SN * 3579545 / (240 * (495.5 - RN / 2.0)) + 0.05, 1);
@@ -419,8 +418,7 @@ namespace TestMenuPromptUpdate
                             switch (reader.NodeType)
                             {
                                 case XmlNodeType.Element: // The node is an element.
-                                    string nn = reader.LocalName;
-                                    if (nn.Equals(ppsusermanual))
+                                    if (reader.LocalName.Equals(ppsusermanual))
                                     {
                                         readtext = reader["text"];
                                     }

@@ -3,11 +3,11 @@ using System.Diagnostics;
 
 namespace TestMenuPromptUpdate
 {
-    public class Class1
+    public class StepTimer
     {
         Stopwatch sw;
         string Name;
-        public Class1(string s)
+        public StepTimer(string s)
         {
             sw = new Stopwatch();
             Name = s;
@@ -18,8 +18,8 @@ namespace TestMenuPromptUpdate
         public void print()
         {
             sw.Stop();        
-            string dd = sw.Elapsed.TotalMilliseconds.ToString();
-            Console.WriteLine(Name + ": init " + dd + " ms");
+            string elapsed = sw.Elapsed.TotalMilliseconds.ToString();
+            Console.WriteLine(Name + ": init " + elapsed + " ms");
         }
         public void Reset(string s) 
         {
