@@ -738,11 +738,11 @@ namespace G1FwUpdate
         /// </summary>
         /// <param name="iRowIndex_ALLData"></param>
         /// <param name="iCountData"></param>
-        /// <param name="ucFF"></param>
-        private void AddDataToALLDataArray(ref int iRowIndex_ALLData, ref int iCountData, byte ucFF)
+        /// <param name="ucData"></param>
+        private void AddDataToALLDataArray(ref int iRowIndex_ALLData, ref int iCountData, byte ucData)
         {
-            ALLData[iRowIndex_ALLData, iCountData] = ucFF;
-            if (255 != ucFF)
+            ALLData[iRowIndex_ALLData, iCountData] = ucData;
+            if (255 != ucData)
                 bAllFF = false;
 
             if (iCountData == 127)

@@ -293,7 +293,7 @@ namespace G1FwUpdate
         {
             updateType = (int)Type.G1_MainProgram;
             sp.PortName = _COMPort;
-            sp.BaudRate = 115200;
+            sp.BaudRate = BaudRate;
             usingOPCodeSwitch2BLD = false;            
             motFileName = _motFileName;
             mode = _mode;
@@ -393,7 +393,7 @@ namespace G1FwUpdate
         {
             updateType = (int)Type.G1_MainProgram;
             sp.PortName = _COMPort;
-            sp.BaudRate = 115200;
+            sp.BaudRate = BaudRate;
             usingOPCodeSwitch2BLD = false;
             motFileName = _motFileName;
             return BeginWritePager();
@@ -409,7 +409,7 @@ namespace G1FwUpdate
         public int UpdateFirmware(string _COMPort, Stream _motStream, int _updateType)
         {
             sp.PortName = _COMPort;
-            sp.BaudRate = 115200;
+            sp.BaudRate = BaudRate;
             usingOPCodeSwitch2BLD = true;
             motStream = _motStream;
             updateType = _updateType;
@@ -427,7 +427,7 @@ namespace G1FwUpdate
         public int UpdateFirmware(string _COMPort, string _motFileName, int _updateType)
         {
             sp.PortName = _COMPort;
-            sp.BaudRate = 115200;
+            sp.BaudRate = BaudRate;
             usingOPCodeSwitch2BLD = true;
             motFileName = _motFileName;
             updateType = _updateType;
@@ -437,7 +437,7 @@ namespace G1FwUpdate
         public int WriteEEPROM(string _COMPort,byte[] _Data, string _startAdd, string _Length)
         {
             sp.PortName = _COMPort;
-            sp.BaudRate = 115200;
+            sp.BaudRate = BaudRate;
             wData = _Data;
             startAdd = _startAdd;
             dataLength = _Length;
@@ -452,7 +452,7 @@ namespace G1FwUpdate
         private int ReadFLASH(string _COMPort, string _startAdd, string _Length)
         {
             sp.PortName = _COMPort;
-            sp.BaudRate = 115200;
+            sp.BaudRate = BaudRate;
             startAdd = _startAdd;
             dataLength = _Length;
             return BeginReadFLASH();
@@ -465,7 +465,7 @@ namespace G1FwUpdate
         public int ReadEEPROM(string _COMPort, string _startAdd, string _Length)
         {
             sp.PortName = _COMPort;
-            sp.BaudRate = 115200;            
+            sp.BaudRate = BaudRate;            
             startAdd = _startAdd;
             dataLength = _Length;
             return BeginReadEEPROM();
@@ -482,7 +482,7 @@ namespace G1FwUpdate
             try
             {
                 sp.PortName = _COMPort;
-                sp.BaudRate = 115200;
+                sp.BaudRate = BaudRate;
                 byte[] data = null;
                 sp = SetSerialPort(sp);
                 callResult = ppg.RunPagerRead(PagerProgram.PP_OperateCode.ReadEEPROMByAddress, _startAdd, _Length);
