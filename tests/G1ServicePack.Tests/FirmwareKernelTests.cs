@@ -19,11 +19,6 @@ namespace G1ServicePack.Tests
             return new ArraySegment<byte>(memory, address, length).ToArray();
         }
 
-        static int Count(Pager pager, string line)
-        {
-            return pager.Log.ToString().Split('\n').Count(l => l.Contains(line));
-        }
-
         [Fact]
         public void UpdateFirmwareWritesTheMotIntoFlash()
         {
@@ -56,9 +51,9 @@ namespace G1ServicePack.Tests
                 {
                     Assert.Equal(0, kernel.UpdateFirmware(pager.Port, mot, (int)UpdateProgramKernel.Type.G1_MainProgram));
                 }
-                Assert.Equal(3, Count(pager, "reset to application"));
-                Assert.Equal(3, Count(pager, "write flash 0x080000"));
-                Assert.Equal(1, Count(pager, "write flash 0x0FB000"));
+                pager.AssertLogged(3, "reset to application");
+                pager.AssertLogged(3, "write flash 0x080000");
+                pager.AssertLogged(1, "write flash 0x0FB000");
             }
         }
 

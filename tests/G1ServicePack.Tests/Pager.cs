@@ -63,6 +63,20 @@ namespace G1ServicePack.Tests
             Assert.Equal(expected, found);
         }
 
+        /// <summary>
+        /// Asserts that count lines of the stand-in's log hold the text, waiting up to 5 s: its output reaches Log asynchronously.
+        /// </summary>
+        public void AssertLogged(int count, string text)
+        {
+            int found = -1;
+            for (int i = 0; i < 50 && found != count; i++)
+            {
+                Thread.Sleep(i == 0 ? 0 : 100);
+                lock (Log) { found = Log.ToString().Split('\n').Count(l => l.Contains(text)); }
+            }
+            Assert.Equal(count, found);
+        }
+
         public void Dispose()
         {
             foreach (Process p in new[] { stub, socat })

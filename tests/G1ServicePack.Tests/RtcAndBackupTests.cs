@@ -77,7 +77,7 @@ namespace G1ServicePack.Tests
                 block.SetValue(voiceMsg, null);
                 Assert.True(voiceMsg.ReadByStream(pager.Port));
                 Assert.Equal(read, (byte[])block.GetValue(voiceMsg));
-                Assert.Equal(2, pager.Log.ToString().Split('\n').Count(l => l.Contains("read EEPROM 0x0000 2816 bytes")));
+                pager.AssertLogged(2, "read EEPROM 0x0000 2816 bytes");
             }
         }
     }
