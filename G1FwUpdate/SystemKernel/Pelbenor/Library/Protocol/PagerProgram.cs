@@ -490,7 +490,6 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             byte[] confirmData2;
 
 
-            int oc = (int)PP_OperateCode.None;
             int length = 0;
             int opIndex = 0; //Bitap index
 
@@ -560,7 +559,6 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             byte[] confirmData;
 
 
-            int oc = (int)PP_OperateCode.None;
             int length = 0;
             int opIndex = 0; //Bitap index
 
@@ -648,7 +646,6 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             byte[] writeData;
             byte[] confirmData;
 
-            int oc = (int)PP_OperateCode.None;
             int length = 0;
             int opIndex = 0; //Bitap index
 
@@ -2093,7 +2090,6 @@ namespace SystemKernel.Pelbenor.Library.Protocol
 
             byte[] writeData;
             byte[] confirmData;
-            int oc = (int)PP_OperateCode.None;
             int length = 0;
             int opIndex = 0; //Bitap index
 
