@@ -130,6 +130,7 @@ namespace FW_Update_ServicePack
                     {  portItem.Checked = true; }
 
                     settingToolStripMenuItem.DropDownItems.Add(portItem);
+                    settingToolStripMenuItem.DropDownItemClicked -= new ToolStripItemClickedEventHandler(this.settingToolStripMenuItem_DropDownItemClicked);
                     settingToolStripMenuItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.settingToolStripMenuItem_DropDownItemClicked);
                 }
             }
@@ -214,12 +215,15 @@ namespace FW_Update_ServicePack
             upgradeProc = new UpgradeProcedure(newVersion, COMPort, _updateRange, ref _ldfsInstance, _isMotUseResource,_motPath);
             if (-1 == upgradeProc.BeginUpgrade())
             {
-                toolStripStatusLabel_Message.Text = ErrorProcessor.GetErrorInformation();
-                isUpdating = false;
+                this.Invoke((MethodInvoker)delegate
+                {
+                    toolStripStatusLabel_Message.Text = ErrorProcessor.GetErrorInformation();
+                    isUpdating = false;
+                });
             }
             else
             {
-                timer_Update.Enabled = true;
+                this.Invoke((MethodInvoker)delegate { timer_Update.Enabled = true; });
             }
 
         }

@@ -159,13 +159,13 @@ namespace FW_Update_ServicePack
                         string rbtAddress = "4150";
                         string rbtDataLength = "1";
                         resultEEPROM = (byte[])_ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel", "ReadThenReturnEEPROM", _comPort, rbtAddress, rbtDataLength);
-                        if (resultEEPROM.Length == 1)
+                        if (null != resultEEPROM && resultEEPROM.Length == 1)
                         {
                             string rGBAddress = "4018";
                             string rGBDataLength = "1";
                             string gsmBTBit = "";
                             byte[] resultGsmEEPROM = (byte[])_ldfs.Invoke("G1FwUpdate.dll", "G1FwUpdate", "UpdateProgramKernel", "ReadThenReturnEEPROM", _comPort, rGBAddress, rGBDataLength);
-                            if (resultGsmEEPROM.Length == 1)
+                            if (null != resultGsmEEPROM && resultGsmEEPROM.Length == 1)
                             {
                                 if (resultEEPROM[0] >= 128)
                                 {
@@ -200,11 +200,13 @@ namespace FW_Update_ServicePack
                             else
                             {
                                 ErrorProcessor.SetErrorInformation(true, "155", "Read GSM Module EEEPROM Failed");
+                                return;
                             }
                         }
                         else
                         {
                             ErrorProcessor.SetErrorInformation(true, "154", "Read BT Menu EEEPROM Failed");
+                            return;
                         }
                     }
 

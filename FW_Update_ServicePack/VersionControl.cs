@@ -100,9 +100,10 @@ namespace FW_Update_ServicePack
                 }
                 _textStreamReader.Close();
             }
-            catch
+            catch (Exception ex)
             {
-                result = "Error Accessing Legal Version List!";
+                result = "Error Accessing Legal Version List! " + ex.Message;
+                LegalVersion.Clear();
             }
         }
     }

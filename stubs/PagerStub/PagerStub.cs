@@ -26,7 +26,7 @@ namespace PagerStub
         SerialPort sp;
         volatile bool stop;
         bool trace;
-        string fault = ""; // a failing pager, for the host's error paths: silent-reads, bad-read-crc, refuse-writes
+        string fault = ""; // a failing pager, for the host's error paths: silent-reads, silent-bt-read, bad-read-crc, refuse-writes
 
         // Read session
         int rdCode = -1, rdCounter, rdLastSeq = -1;
@@ -72,7 +72,7 @@ namespace PagerStub
                 Console.Error.WriteLine(e.Message + "\nusage: PagerStub.exe --port DEVICE [--bootloader] [--dump DIR] [--trace]\n" +
                     "  [--g1-version 9CHARS] [--g1-checksum HEX8] [--bootloader-version 10CHARS]\n" +
                     "  [--bootloader-checksum HEX8] [--esn ASCII] [--bt-version 10CHARS] [--gsm-version ASCII]\n" +
-                    "  [--fault silent-reads|bad-read-crc|refuse-writes]\n" +
+                    "  [--fault silent-reads|silent-bt-read|bad-read-crc|refuse-writes]\n" +
                     "checksums are the 4 bytes in the order they are sent (as the host prints them)");
                 return 2;
             }
@@ -363,6 +363,7 @@ namespace PagerStub
         {
             rdCounter = Be(body, 0, 2);
             int start = Be(body, 4, 3), len = Be(body, 7, 3);
+            if (fault == "silent-bt-read" && code == 0x010011 && start == 0x4150) { Log("fault: read of the BT bit not answered"); return; }
             switch (code)
             {
                 case 0x010011: rdData = Slice(eeprom, start, len == 0 ? eeprom.Length : len); break;

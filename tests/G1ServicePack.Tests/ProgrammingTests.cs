@@ -100,6 +100,24 @@ namespace G1ServicePack.Tests
         }
 
         [Fact]
+        public void UpdateStopsWhenTheBtBitCannotBeRead()
+        {
+            using (Pager pager = new Pager("--fault", "silent-bt-read", "--esn", "G1E2E00004"))
+            {
+                try
+                {
+                    Assert.StartsWith("Error 154", Run(pager.Port));
+                    Thread.Sleep(3000);
+                    Assert.DoesNotContain("menu prompt", pager.Log.ToString());
+                }
+                finally
+                {
+                    Array.ForEach(Directory.GetFiles(Form_Main.ExePath, "G1E2E00004_*.cp"), File.Delete);
+                }
+            }
+        }
+
+        [Fact]
         public void UpdateStopsBeforeWritingOnPortAndVersionErrors()
         {
             Assert.StartsWith("Error 53", Run(""));

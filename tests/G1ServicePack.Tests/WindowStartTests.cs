@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
@@ -43,9 +44,13 @@ namespace G1ServicePack.Tests
 
                     Button program = (Button)form.Controls.Find("button_UpdateStart", true)[0];
                     Assert.False(program.Enabled);
+                    // the menu was scanned twice (Load, MouseDown): one click still runs the handler once
+                    ToolStripItem status = ((StatusStrip)form.Controls.Find("statusStrip_Main", true)[0]).Items[0];
+                    List<string> shown = new List<string>();
+                    status.TextChanged += (s, e) => { if (status.Text != "") { shown.Add(status.Text); status.Text = ""; } };
                     setting.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == port).PerformClick();
                     Assert.Equal(port, form.COMPort);
-                    Assert.Equal("Now is " + port, ((StatusStrip)form.Controls.Find("statusStrip_Main", true)[0]).Items[0].Text);
+                    Assert.Equal(new[] { "Now is " + port }, shown);
                     Assert.True(program.Enabled);
                 }
                 finally
