@@ -473,12 +473,16 @@ namespace G1MenuPromptUpdate
                 try
                 {
                     // G1 task:project-535 - add for menu update
-                    pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMusicAlertFlash, tmpdata, 1);
+                    if (!pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMusicAlertFlash, tmpdata, 1))
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.

@@ -115,11 +115,16 @@ namespace G1MenuPromptUpdate
                 try
                 {
                     bool result = pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteVoicePromptFlash, tmpdata, 1);
+                    if (!result)
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
 

@@ -11,7 +11,7 @@
 # Stand-in options: --bootloader --dump DIR --g1-version AVV0346EN --g1-checksum 78563412
 #   --bootloader-version 10CHARS --bootloader-checksum HEX8 --esn 1234567890
 #   --bt-version 10CHARS --gsm-version TEXT
-#   --fault silent-reads|bad-read-crc|refuse-writes (a failing pager)
+#   --fault silent-reads|bad-read-crc|refuse-writes|late-handshakes (a failing pager)
 # Environment: G1PAGER_STATE (default /tmp/g1pager.state), G1PAGER_LOG (default /tmp/g1pager.log).
 set -euo pipefail
 

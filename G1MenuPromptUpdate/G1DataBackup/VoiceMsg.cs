@@ -149,11 +149,16 @@ namespace G1DataBackup
                 try
                 {
                     bool blnState = pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMusicAlertFlash, tmpdata, 1);
+                    if (!blnState)
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                 }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    _serialPort.Close();
                     return false;
                 }
 

@@ -183,11 +183,16 @@ namespace G1PagerRTCUpdate
                 try
                 {
                     bool result = pm.PerformPagerWrite(PagerProgramming.PP_OperateCode.WriteMenuPromptFlash, tmpdata, 1);
+                    if (!result)
+                    {
+                        throw new Exception("Write CodePlug failed");
+                    }
                   }
                 catch
                 {
                     Errorcode = 104;
                     ErrorMessage = "Write CodePlug failed";
+                    comport.Close();
                     return false;
                 }
                 //Done, now clean up.

@@ -161,9 +161,10 @@ namespace TestMenuPromptUpdate
 
             errorCode = (int)ProcessStatus.Success;
 
+            FileStream fileForRead = null;
             try
             {
-                FileStream fileForRead = new FileStream(fileName, FileMode.Open);
+                fileForRead = new FileStream(fileName, FileMode.Open);
 
                 /// Do not change the "Encoding.ASCII", it's very important.
                 StreamReader readHandle = new StreamReader(fileForRead, Encoding.ASCII);
@@ -234,6 +235,11 @@ namespace TestMenuPromptUpdate
             catch
             {
                 blnResult = false;
+
+                if (fileForRead != null)
+                {
+                    fileForRead.Close();
+                }
 
                 if (errorCode == (int)ProcessStatus.Success)
                 {

@@ -38,6 +38,7 @@ namespace TestMenuPromptUpdate
             }
             catch
             {
+                byteArray = null;
             }
             return byteArray;
         }
@@ -58,6 +59,7 @@ namespace TestMenuPromptUpdate
             }
             catch
             {
+                byteArray = null;
             }
             return byteArray;
         }
@@ -246,7 +248,7 @@ namespace TestMenuPromptUpdate
             if (b1 == null || b2 == null) return false;
 
             if (b1.Length != b2.Length) return false;
-            for (int i = index; i < length; i++)
+            for (int i = index; i < index + length; i++)
             {
                 if (b1[i] != b2[i]) return false;
             }

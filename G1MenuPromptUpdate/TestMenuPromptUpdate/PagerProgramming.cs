@@ -739,6 +739,7 @@ namespace TestMenuPromptUpdate
         public bool RunPagerWrite(PP_OperateCode opCode, byte[] wData, int BussinessCode)
         {
             bool returnValue = false;
+            ushort count = communicationCount;
             WriteData = new byte[wData.Length]; 
             Array.Copy(wData, WriteData, wData.Length);
             if (opCode == PagerProgramming.PP_OperateCode.WritePromptTable)
@@ -763,7 +764,7 @@ namespace TestMenuPromptUpdate
             }
             else
             {
-                communicationCount--;
+                communicationCount = count;
             }
 
             return returnValue;
@@ -778,6 +779,7 @@ namespace TestMenuPromptUpdate
         public bool RunPagerRTCUpdate(PP_OperateCode opCode, byte[] wData, int BussinessCode)
         {
             bool returnValue = false;
+            ushort count = communicationCount;
             WriteData = new byte[wData.Length];
             Array.Copy(wData, WriteData, wData.Length);
 
@@ -794,7 +796,7 @@ namespace TestMenuPromptUpdate
             }
             else
             {
-                communicationCount--;
+                communicationCount = count;
             }
 
             return returnValue;
@@ -987,7 +989,6 @@ namespace TestMenuPromptUpdate
                 serialDevice.Write(writeData, 0, writeData.Length);
 
                 returnValue = Verify(confirmData);
-                requestCount++;
                 bBuffer.Clear();
 
                 if (returnValue == true)

@@ -26,7 +26,8 @@ namespace PagerStub
         SerialPort sp;
         volatile bool stop;
         bool trace;
-        string fault = ""; // a failing pager, for the host's error paths: silent-reads, bad-read-crc, refuse-writes
+        string fault = ""; // a failing pager, for the host's error paths: silent-reads, bad-read-crc, refuse-writes, late-handshakes
+        int handshakeTries; // late-handshakes: the requests of the handshake now asked for
 
         // Read session
         int rdCode = -1, rdCounter, rdLastSeq = -1;
@@ -72,7 +73,7 @@ namespace PagerStub
                 Console.Error.WriteLine(e.Message + "\nusage: PagerStub.exe --port DEVICE [--bootloader] [--dump DIR] [--trace]\n" +
                     "  [--g1-version 9CHARS] [--g1-checksum HEX8] [--bootloader-version 10CHARS]\n" +
                     "  [--bootloader-checksum HEX8] [--esn ASCII] [--bt-version 10CHARS] [--gsm-version ASCII]\n" +
-                    "  [--fault silent-reads|bad-read-crc|refuse-writes]\n" +
+                    "  [--fault silent-reads|bad-read-crc|refuse-writes|late-handshakes]\n" +
                     "checksums are the 4 bytes in the order they are sent (as the host prints them)");
                 return 2;
             }
@@ -246,6 +247,8 @@ namespace PagerStub
             {
                 case 0x000000: // handshake [00 00 X]
                     if (n < 3) break;
+                    if (fault == "late-handshakes" && ++handshakeTries < 3) { Log("fault: handshake not answered"); return; }
+                    handshakeTries = 0;
                     int x = body[2], st = 0x20, b1, b2;
                     if (x == 0x06) { b1 = boot ? 0x00 : 0x02; b2 = 0x06; }
                     else if (x == 0x02) { b1 = boot ? 0x00 : 0x02; b2 = boot ? 0x06 : 0x10; st = boot ? 0x21 : 0x20; }

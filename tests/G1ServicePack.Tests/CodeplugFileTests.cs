@@ -84,9 +84,11 @@ namespace G1ServicePack.Tests
             Assert.Equal(6, ErrorOf(notFromPager, true));
             Assert.Equal(0, ErrorOf(notFromPager, false));  // the stream reader does not check the address
             Assert.Equal(5, ErrorOf(null, true));           // missing file
+            Assert.Equal(5, ErrorOf("", true));             // an empty line
+            Assert.Equal(5, ErrorOf(good.Substring(0, 40) + "0G" + good.Substring(42), false));  // a data byte that is not hex
         }
 
-        /// <summary>ErrorCode after reading a one-line file (by its path or as a stream); the data is null on error.</summary>
+        /// <summary>ErrorCode after reading a one-line file (by its path or as a stream); the data is null on error, and the file is let go.</summary>
         static int ErrorOf(string line, bool fromFile)
         {
             string path = Path.GetTempFileName();
@@ -111,6 +113,12 @@ namespace G1ServicePack.Tests
                     using (FileStream stream = File.OpenRead(path))
                     {
                         data = cm.ReadFromFile(stream);
+                    }
+                }
+                if (line != null)
+                {
+                    using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    {
                     }
                 }
             }

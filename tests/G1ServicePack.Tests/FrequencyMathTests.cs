@@ -27,6 +27,7 @@ namespace G1ServicePack.Tests
             Global._math_NRFrequency math = Global.math_NRFrequency;
             // an NR from the table gives the table's frequency
             Assert.Equal(330.5f, math._getToneFrequency(new byte[] { 0x58, 0xC5 }));  // 50520 = 0xC558
+            Assert.Equal(742.5f, math._getToneFrequency(new byte[] { 0x1B, 0xCC }));  // 52251 = 0xCC1B: SN 24, RN 27
             // otherwise it is computed from SN/RN: the round trip is within the NR resolution
             foreach (float hz in new[] { 67f, 330.5f, 1000f, 3000f })
             {

@@ -36,6 +36,13 @@ namespace G1ServicePack.Tests
                 }
                 pager.AssertDumped("area-010003.bin", Records(PromptTable));
             }
+
+            // a pager that answers the entry handshake only at the third request
+            using (Pager pager = new Pager("--fault", "late-handshakes"))
+            {
+                Assert.True(update.OpenCpUpdateMenuPrompt(pager.Port, MenuPrompt));
+                pager.AssertDumped("area-010003.bin", Records(MenuPrompt));
+            }
         }
 
         [Fact]
@@ -126,6 +133,15 @@ namespace G1ServicePack.Tests
                 Assert.False(voice.UpdateVoicePromptByStream(pager.Port, new MemoryStream(File.ReadAllBytes(PromptData))));
                 Assert.Equal(104, voice.GetErrorcode());
             }
+
+            // no pager on the port: the entry handshake fails, and the session counter stays as it was
+            ushort count = TestMenuPromptUpdate.PagerProgramming.communicationCount;
+            using (Pager pager = new Pager("--none"))
+            {
+                Assert.False(menu.OpenCpUpdateMenuPrompt(pager.Port, MenuPrompt));
+                Assert.Equal(104, menu.GetErrorcode());
+            }
+            Assert.Equal(count, TestMenuPromptUpdate.PagerProgramming.communicationCount);
         }
     }
 }
