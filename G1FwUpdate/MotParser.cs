@@ -12,10 +12,10 @@ namespace G1FwUpdate
     public class MotParser
     {
         #region 全域變數
-        private static bool bAllFF = true; // 用來判斷該行的資料是否全為0xFF
-        private static bool[] bAllDataRowHasFF = new bool[4096]; // 儲存每一行的資料是否全為FF
+        private bool bAllFF = true; // 用來判斷該行的資料是否全為0xFF
+        private bool[] bAllDataRowHasFF = new bool[4096]; // 儲存每一行的資料是否全為FF
         private static ushort FireInFlag = 0; // 解出來的dat是否成功
-        private static byte[,] ALLData = new byte[4096, 128]; // 儲存每一筆資料，用來將資料丟給DLL進行腳位修改
+        private byte[,] ALLData = new byte[4096, 128]; // 儲存每一筆資料，用來將資料丟給DLL進行腳位修改
 
         // 錯誤代碼
         public enum Mot_ErrorIndex : int
@@ -116,7 +116,12 @@ namespace G1FwUpdate
             stMot_MainProgram_ChecksumStep_1 = "";
             stMot_MainProgram_ChecksumStep_16 = "";
             stMot_Bootloader_ChecksumStep_1 = "";
-            FileStream fStream;
+            uiMot_StartAddress = Start_Address_Non_Setting;
+            firstPackIndex.Clear();
+            packLength.Clear();
+            FlashData_MainProgram.Clear();
+            FlashData_Bootloader.Clear();
+            FileStream fStream = null;
             uint uiMot_AddressNow = 0; // mot檔案一行資料的起始address
             uint uiMot_StartAddress_pre = 0; // mot前一行的Start Address
             uint uiMot_DaCntPre = 0; // mot前一行的資料碼位數
@@ -148,11 +153,11 @@ namespace G1FwUpdate
                 }
                 #endregion
 
-                StreamReader sr = new StreamReader(stPath_OriginalMot);
+                StreamReader sr = new StreamReader(fStream);
 
                 string st_read_aline = sr.ReadLine();
 
-                while (st_read_aline != "S804000000FB")
+                while (st_read_aline != "S804000000FB" && !sr.EndOfStream)
                 {
                     st_read_aline = sr.ReadLine();
 
@@ -363,6 +368,11 @@ namespace G1FwUpdate
             {
                 return (int)Mot_ErrorIndex.ParseMotException;
             }
+            finally
+            {
+                if (fStream != null)
+                    fStream.Close();
+            }
             #endregion
 
             MotAllDataDivideToContinueData();
@@ -378,6 +388,11 @@ namespace G1FwUpdate
             stMot_MainProgram_ChecksumStep_1 = "";
             stMot_MainProgram_ChecksumStep_16 = "";
             stMot_Bootloader_ChecksumStep_1 = "";
+            uiMot_StartAddress = Start_Address_Non_Setting;
+            firstPackIndex.Clear();
+            packLength.Clear();
+            FlashData_MainProgram.Clear();
+            FlashData_Bootloader.Clear();
             uint uiMot_AddressNow = 0; // mot檔案一行資料的起始address
             uint uiMot_StartAddress_pre = 0; // mot前一行的Start Address
             uint uiMot_DaCntPre = 0; // mot前一行的資料碼位數
@@ -401,7 +416,7 @@ namespace G1FwUpdate
 
                 string st_read_aline = sr.ReadLine();
 
-                while (st_read_aline != "S804000000FB")
+                while (st_read_aline != "S804000000FB" && !sr.EndOfStream)
                 {
                     st_read_aline = sr.ReadLine();
 
@@ -653,7 +668,7 @@ namespace G1FwUpdate
         /// <returns>新的MainProgram checksum，string[0]:Step1；string[1]:Step16</returns>
         private string[] CalculateMainProgramChecksumByBinaryData()
         {
-            string[] stChecksum_return = new string[2] { "", "" };
+            string[] stChecksum_return = new string[2] { "Error", "Error" };
             byte[] arrChecksumStep1 = new byte[1];
 
             uint uiChecksumStep1 = 0;

@@ -179,6 +179,7 @@ namespace G1FwUpdate
             }
             catch(Exception ex)
             {//Exception
+                useMotStream = false;
                 ErrorMessage = ex.Message;
                 Errorcode = (int)ErrorCode.UpdateFirmwareException;
                 return Errorcode;
@@ -204,6 +205,7 @@ namespace G1FwUpdate
             }
             catch (Exception ex)
             {//Exception
+                sp.Close();
                 ErrorMessage = ex.Message;
                 Errorcode = (int)ErrorCode.ReadEEPROMException;
                 return Errorcode;
@@ -230,6 +232,7 @@ namespace G1FwUpdate
             }
             catch (Exception ex)
             {//Exception
+                sp.Close();
                 ErrorMessage = ex.Message;
                 Errorcode = (int)ErrorCode.ReadEEPROMException;
                 return Errorcode;
@@ -256,6 +259,7 @@ namespace G1FwUpdate
             }
             catch (Exception ex)
             {//Exception
+                sp.Close();
                 ErrorMessage = ex.Message;
                 Errorcode = (int)ErrorCode.WriteEEPROMException;
                 return Errorcode;
@@ -501,6 +505,7 @@ namespace G1FwUpdate
             catch (Exception ex)
             {
                 //Exception
+                sp.Close();
                 ErrorMessage = ex.Message;
                 Errorcode = (int)ErrorCode.ReadEEPROMException;
                 return null;
@@ -543,7 +548,7 @@ namespace G1FwUpdate
                 result = ppg.CheckIsBootloaderMode();
                 if (!result)
                 {
-                    result = ppg.Switch2Bootloader();
+                    result = usingOPCodeSwitch2BLD && ppg.Switch2Bootloader();
                     if (!result)
                     {
                         result = ppg.CPSSwitchBIT();
@@ -709,7 +714,6 @@ namespace G1FwUpdate
                 Thread.Sleep(1000);
                 sChecksum = ppg.ReadBootloaderChecksum();
                 sRetuenString = sVersion + " " + sChecksum;
-                _sp.Close();
             }
             catch (Exception ex)
             {//Exception
@@ -717,6 +721,7 @@ namespace G1FwUpdate
             }
             finally
             {               
+                _sp.Close();
             }
             return sRetuenString;
         }
@@ -738,7 +743,6 @@ namespace G1FwUpdate
                 sChecksum = ppg.ReadG1AndBootloaderChecksum();
                 Thread.Sleep(500);
                 sRetuenString = sVersion + " " + sChecksum;
-                _sp.Close();
             }
             catch (Exception ex)
             {//Exception
@@ -746,6 +750,7 @@ namespace G1FwUpdate
             }
             finally
             {               
+                _sp.Close();
             }
             return sRetuenString;
         }
@@ -759,7 +764,6 @@ namespace G1FwUpdate
             {                
                 _sp = SetSerialPort(_sp);
                 sRetuenString = ppg.ReadGSMVersion();
-                _sp.Close();
             }
             catch (Exception ex)
             {//Exception
@@ -767,6 +771,7 @@ namespace G1FwUpdate
             }
             finally
             {               
+                _sp.Close();
             }
             return sRetuenString;
         }
@@ -780,7 +785,6 @@ namespace G1FwUpdate
             {                
                 _sp = SetSerialPort(_sp);
                 sRetuenString = ppg.ReadBlueToothVersion();
-                _sp.Close();
             }
             catch (Exception ex)
             {//Exception
@@ -788,6 +792,7 @@ namespace G1FwUpdate
             }
             finally
             {               
+                _sp.Close();
             }
             return sRetuenString;
         }      
@@ -809,7 +814,7 @@ namespace G1FwUpdate
             catch (Exception ex)
             {//Exception
                 ErrorMessage = ex.Message;
-
+                throw;
             }
             return _sp;
         }
@@ -829,8 +834,6 @@ namespace G1FwUpdate
                     result = ppg.Switch2Bootloader();
                 else
                     result = ppg.CPSSwitchBIT();
-                _sp.Close();
-                
             }
             catch (Exception ex)
             {//Exception
@@ -838,6 +841,7 @@ namespace G1FwUpdate
             }
             finally
             {                
+                _sp.Close();
             }
             if (result)
             {

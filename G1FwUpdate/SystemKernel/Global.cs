@@ -32,6 +32,7 @@ namespace SystemKernel
             catch (Exception e)
             {
                 Debug.Write(e.Message);
+                throw;
             }
 
             return bBytes;
@@ -156,7 +157,7 @@ namespace SystemKernel
             if (b1 == b2) return true;
             if (b1 == null || b2 == null) return false;
             if (b1.Length != b2.Length) return false;
-            for (int i = index; i < length; i++)
+            for (int i = index; i < index + length; i++)
             {
                 if (b1[i] != b2[i])
                     return false;

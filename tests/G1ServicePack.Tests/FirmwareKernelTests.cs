@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using G1FwUpdate;
 using Xunit;
 
@@ -46,14 +47,17 @@ namespace G1ServicePack.Tests
                 Assert.Equal(BootloaderStart, Bytes(flash, 0x0FB000, 4));
                 Assert.Equal(ChecksumRow, Bytes(flash, 0x0EFFF8, 8));
 
-                // by port name and stream
-                using (Stream mot = File.OpenRead(Data.Mot))
+                // by port name and stream, a .mot whose end record gives an entry address
+                using (Stream mot = new MemoryStream(Encoding.ASCII.GetBytes(File.ReadAllText(Data.Mot).Replace("S804000000FB", "S804080000F3"))))
                 {
                     Assert.Equal(0, kernel.UpdateFirmware(pager.Port, mot, (int)UpdateProgramKernel.Type.G1_MainProgram));
                 }
                 pager.AssertLogged(3, "reset to application");
                 pager.AssertLogged(3, "write flash 0x080000");
                 pager.AssertLogged(1, "write flash 0x0FB000");
+                // the kernel's switch: by the CPS bit after the call by port name and file (and the next one, which keeps it), by op code for the stream
+                pager.AssertLogged(2, "CPS switch bit: switch to bootloader");
+                pager.AssertLogged(3, "switch to bootloader");
             }
         }
 
@@ -66,8 +70,10 @@ namespace G1ServicePack.Tests
                 // the embedded .mot less its bootloader lines (0x0FB000, 0x0FFFF0): the file ends at 0x0F0000
                 File.WriteAllLines(mainOnly, File.ReadAllLines(Data.Mot).Where(l => !l.StartsWith("S2140F")));
 
-                // the flash after the file is padded with FF: no block at or above the bootloader
+                // the flash after the file is padded with FF: no block at or above the bootloader,
+                // also when the same parser has read the whole .mot before
                 MotParser parser = new MotParser();
+                Assert.Equal(1, parser.ParseMot(Data.Mot));
                 Assert.Equal(1, parser.ParseMot(mainOnly));
                 Assert.All(parser.FirstPackIndex.Cast<int>(), row => Assert.True(row * 128 + 0x080000 < 0x0F0000));
 
@@ -159,9 +165,12 @@ namespace G1ServicePack.Tests
             string badMot = Path.GetTempFileName();
             try
             {
-                // stored step16 checksum changed: the MotParser's code, before any port is touched
+                // stored step16 checksum changed: the MotParser's code, before the pager is asked anything
                 File.WriteAllText(badMot, File.ReadAllText(Data.Mot).Replace("428F6F00", "428F6F01"));
-                Assert.Equal(31, kernel.UpdateFirmware(noPort, badMot));
+                using (Pager pager = new Pager("--none"))
+                {
+                    Assert.Equal(31, kernel.UpdateFirmware(pager.Port, badMot));
+                }
                 Assert.Equal(31, kernel.GetErrorcode());
             }
             finally
@@ -169,14 +178,27 @@ namespace G1ServicePack.Tests
                 File.Delete(badMot);
             }
 
-            // a port that cannot be opened
-            Assert.Equal(27, kernel.UpdateFirmware(noPort, Data.Mot));
-            Assert.Equal("Serial Port Fail", kernel.GetErrorMessage());
+            // a port that cannot be opened: the reason why
+            Assert.Equal(28, kernel.UpdateFirmware(noPort, Data.Mot));
+            Assert.Equal("No such file or directory", kernel.GetErrorMessage());
 
-            // a type that the kernel declares but does not write (5, Dev_Bootloader)
             using (Pager pager = new Pager())
             {
+                // a start address that is not hex: nothing is read
+                Assert.Equal(40, kernel.ReadEEPROM(pager.Port, "41O0", "90"));
+                // a type that the kernel declares but does not write (5, Dev_Bootloader)
                 Assert.Equal(26, kernel.UpdateFirmware(pager.Port, Data.Mot, (int)UpdateProgramKernel.Type.Dev_Bootloader));
+            }
+
+            // a pager unplugged while the bootloader version is read: the caller's port is closed all the same
+            using (Pager pager = new Pager("--bootloader"))
+            {
+                SerialPort sp = new SerialPort(pager.Port, 115200);
+                Task<string> read = Task.Run(() => kernel.GetBootloaderVersion(ref sp));
+                pager.AssertLogged(1, "version bootloader");
+                pager.Unplug();
+                Assert.Equal("", read.Result);
+                Assert.False(sp.IsOpen);
             }
 
             // a pager that answers the begin of a read and none of its packets: the time-out (22)

@@ -41,6 +41,9 @@ namespace G1ServicePack.Tests
 
         public byte[] Memory(string name) { return File.ReadAllBytes(Path.Combine(Dir, name)); }
 
+        /// <summary>Takes the line away from the host (ends socat), as a pager unplugged in the middle of a call.</summary>
+        public void Unplug() { socat.Kill(); socat.WaitForExit(); }
+
         /// <summary>
         /// Asserts that the dump file shows the expected bytes (the whole file, or those at address), waiting up to 5 s:
         /// the stand-in dumps after it acks the last packet, and a write that ends without a reply returns before that.

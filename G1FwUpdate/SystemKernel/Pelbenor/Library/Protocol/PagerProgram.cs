@@ -2395,7 +2395,7 @@ namespace SystemKernel.Pelbenor.Library.Protocol
             writeData[headerLength] = Convert.ToByte((communicationCount >> 8) & 0xFF);
             writeData[13] = Convert.ToByte((communicationCount) & 0xFF);
 
-            crcValue = Global.ByteArrayCRC(writeData, headerLength, 4);
+            crcValue = Global.ByteArrayCRC(writeData, headerLength, 2);
             writeData[length - 2] = Convert.ToByte((crcValue >> 8) & 0xFF);
             writeData[length - 1] = Convert.ToByte((crcValue) & 0xFF);
 
